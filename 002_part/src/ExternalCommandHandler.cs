@@ -1,0 +1,27 @@
+using Eaglesoft.Writeback.Util;
+
+/// <summary>
+/// class for plugin command
+/// </summary>
+public sealed class ExternalCommandHandler
+{
+    /// <summary>
+    /// constructor
+    /// </summary>
+    public ExternalCommandHandler()
+    {
+    }
+
+    /// <summary>
+    /// executes the command
+    /// </summary>
+    /// <param name="nameCommand">command object</param>
+    /// <returns> output </returns>
+    public string BuildCommandResponse(ExternalWritebackUtilityCommand nameCommand)
+    {
+        // Always returns this fixed text; the command passed in is never read.
+        string logText = "command from plugin";
+        return logText;
+    }
+
+}

@@ -1,0 +1,18 @@
+using System.Windows.Forms;
+using Eaglesoft.Writeback.Util;
+
+/// <summary>
+/// Provides the description for an external writeback command.
+/// </summary>
+public sealed class ExternalCommandHandler2
+{
+    /// <summary>
+    /// Gets the command description.
+    /// </summary>
+    /// <param name="externalWritebackUtilityCommand">The external writeback utility command.</param>
+    /// <returns>The command description.</returns>
+    public string GetCommandDescription(ExternalWritebackUtilityCommand externalWritebackUtilityCommand)
+    {
+        return ResourceStrings.GetString(-879523730);
+    }
+}
