@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace UpdateWorldpayApp
@@ -25,7 +26,7 @@ namespace UpdateWorldpayApp
                 {
                 }
                 //Start Application
-                System.Diagnostics.Process.Start(Application.StartupPath + @"\" + this.ApplicationName);
+                System.Diagnostics.Process.Start(Path.Combine(Application.StartupPath, this.ApplicationName));
             }
             catch (Exception e)
             {
@@ -42,6 +43,8 @@ namespace UpdateWorldpayApp
                 // GetProcessesByName matches names without the extension, so ".exe" is stripped
                 // first.
                 System.Diagnostics.Process[] arrProcesses = System.Diagnostics.Process.GetProcessesByName(ProcessName.Replace(".exe", ""));
+                // Under Mono the application runs as "mono-sgen"; its command line names the executable.
+                arrProcesses = arrProcesses.Concat(System.Diagnostics.Process.GetProcessesByName("mono-sgen").Where(p => File.ReadAllText("/proc/" + p.Id + "/cmdline").Contains(ProcessName))).ToArray();
                 foreach (System.Diagnostics.Process p in arrProcesses)
                 {
                     // Skip this process in case the updater shares the name, so it never kills
@@ -130,9 +133,8 @@ namespace UpdateWorldpayApp
         public static void AppendLog(string filename, string ModuleName, string logtext)
         {
             StreamWriter sw;
-            // CodeBase is a file URI; Substring(6) drops the leading "file:\" left after
-            // GetDirectoryName.
-            string filePath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).ToString().Substring(6);
+            // CodeBase is a file URI; its local path gives the program's folder.
+            string filePath = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             try
             {
                 if (!System.IO.Directory.Exists(filePath + @"\\Logs")) System.IO.Directory.CreateDirectory(filePath + @"\\Logs");
