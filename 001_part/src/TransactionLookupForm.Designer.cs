@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-partial class TransactionLookupForm
+partial class ConfigDialog
 {
     private Label label1;
     private TextBox txtAccountingService;

@@ -6,12 +6,12 @@ using Patterson.Services.AccountService;
 using System.ServiceModel.Channels;
 using System.Windows.Forms;
 
-public sealed partial class TransactionLookupForm : Form, IAccountingCallback
+public sealed partial class ConfigDialog : Form, IAccountingCallback
 {
-    public TransactionLookupForm()
+    public ConfigDialog()
     {
         InitializeComponent();
-        txtAccountingService.Text = string.Format("net.tcp://{0}:{1}/AccountingService", AppInfo.ServerName, AppInfo.ServicePort);
+        txtAccountingService.Text = string.Format("net.tcp://{0}:{1}/AccountingService", ServerConfig.ServerName, ServerConfig.ServerPort);
         this.txtTranNum.Text = "6";
     }
 

@@ -3,6 +3,7 @@ using ESInfo;
 using PatientDemographicImport;
 using Patterson.PTCBaseObjects.SharedObjects;
 using Patterson.Services.AccountService;
+using Patterson.Services.Base;
 using Patterson.Services.PatientService;
 using Patterson.Services.ProviderService;
 using System;

@@ -51,7 +51,11 @@ public sealed class CommandLineRunner
                         Proclog commandData = CommandFormatter.ReadCommandData<Proclog>(args, new Proclog());
                         // An invalid parse is not an error: its Message becomes the printed output
                         // and no processor runs.
-                        if (commandData.isvalidObject)
+                        if (commandData.isvalidObject && commandData.CommandName.ToLower() == ResourceStrings.eg(1417936317))
+                        {
+                            output = new AccountWritebackHandler().ProcessLog(commandData);
+                        }
+                        else if (commandData.isvalidObject)
                         {
                             output = new WalkoutProcessor().ProcessWalkoutTransaction(commandData);
                         }
@@ -80,7 +84,7 @@ public sealed class CommandLineRunner
                     }
                     else if (command == ResourceStrings.Get(1417934320))
                     {
-                        output = new DataExporter().FetchPodPageData(null);
+                        output = new ExternalCommandHandler().GetCommandResult(null);
                     }
                     else
                     {

@@ -3,15 +3,8 @@ using Eaglesoft.Writeback.Util;
 /// <summary>
 /// class for plugin command
 /// </summary>
-public sealed class ExternalCommandHandler
+public sealed partial class ExternalCommandHandler
 {
-    /// <summary>
-    /// constructor
-    /// </summary>
-    public ExternalCommandHandler()
-    {
-    }
-
     /// <summary>
     /// executes the command
     /// </summary>

@@ -10,6 +10,7 @@ using ESInfo;
 
 using Patterson.PTCBaseObjects.SharedObjects;
 using Patterson.Services.AccountService;
+using Patterson.Services.Base;
 using Patterson.Services.PatientService;
 using Patterson.Services.ProviderService;
 

@@ -6,7 +6,7 @@ using System.ServiceModel;
 /// <summary>
 /// The writeback utility.
 /// </summary>
-public sealed class ExternalCommandHandler
+public sealed partial class ExternalCommandHandler
 {
     /// <summary>
     /// Initializes a new instance of the <see cref="ExternalCommandHandler"/> class.

@@ -9,12 +9,16 @@ public sealed class ServerConfig
 {
     public static string LocalIp = "net.tcp://localhost:3020/Patterson/Eaglesoft/AppointmentService/services/sscappointmentservice";
     public static string ServiceName = "net.tcp://localhost:990/LedgerSocket";
+    public static string ServerName = "localhost";
+    public static string ServerPort = "3020";
+    public static string PortName = "990";
     /// <summary>
     /// The main entry point for the application.
     /// </summary>
     [STAThread]
     static void Main(string[] args)
     {
+        AssemblyResolver.RegisterResolver();
         try
         {
             LogWriter.WriteLog("Begin process EagleSoft17Writeback Main.");

@@ -47,7 +47,7 @@ public sealed class TransactionLookupForm : Form, IAccountingCallback
                     IAccountingService service = new DuplexChannelFactory<IAccountingService>(this, new NetTcpBinding() { Security = { Mode = SecurityMode.None } }, new EndpointAddress(textBox_Url.Text.Trim())).CreateChannel();
 
                     TransactionHeader transactiondata = new TransactionHeader();
-                    service.GetTransactionByTranNum(Convert.ToInt32(txtTranNum.Text.Trim()), out transactiondata);
+                    service.GetTransactionByTranNum(Convert.ToInt32(txtTranNum.Text.Trim()), ref transactiondata);
 
                     lbl_result.Text = string.Format("TransactionNum :{0}\r\nDate :{1}\r\nDescription :{2}", transactiondata.TranNum, transactiondata.TranDate, transactiondata.Description);
                 }
