@@ -26,8 +26,10 @@ namespace DraraRio {
 			Application.SetCompatibleTextRenderingDefault(false);
             try {
                 // FileShare.None makes a second copy fail to open the same file, which marks it as
-                // a duplicate instance.
+                // a duplicate instance; the lock does the same where sharing is not enforced
+                // between processes (Mono).
                 fs = new FileStream(Application.StartupPath + "\\QuametecPayMutex.txt", FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);  
+                fs.Lock(0, 1);
             } catch(Exception) {
                 State = false;
             }

@@ -837,7 +837,7 @@ namespace DraraRio
 
                 string url = "";
                 Response = TrusteeAPI.TrusteeProxy.SaveCreditCard(SphereAccount, CreditCardNumber, CCExpiry, userdefined, out success, out Response);
-                if (Response.ToLower().Contains("error") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
+                if (Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
                     success = false;
                     
@@ -905,6 +905,7 @@ namespace DraraRio
             catch (Exception ex)
             {
                 Response = ex.Message;
+                success = false;
             }
             return success;
         }
@@ -938,7 +939,7 @@ namespace DraraRio
 
                 string url = "";
                 Response = TrusteeAPI.TrusteeProxy.SaveCreditCardSwipe(SphereAccount, CreditCardNumberSwipeDetails, userdefined, out success, out Response);
-                if (Response.ToLower().Contains("error") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
+                if (Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
                     success = false;
 
@@ -1006,6 +1007,7 @@ namespace DraraRio
             catch (Exception ex)
             {
                 Response = ex.Message;
+                success = false;
             }
             return success;
         }

@@ -72,7 +72,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            WebRequest req = WebRequest.Create(TOKEN_URL);
+            WebRequest req = WebRequest.Create(CommonClasses.configurationData.VendorUrl(TOKEN_URL));
 
 			req.Method = "POST";
             string @params = "custid=" + Uri.EscapeDataString(accountid) +
@@ -224,7 +224,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            WebRequest req = WebRequest.Create(COMPLETE_URL);
+            WebRequest req = WebRequest.Create(CommonClasses.configurationData.VendorUrl(COMPLETE_URL));
 
 
 			req.Method = "POST";
@@ -307,7 +307,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            WebRequest req1 = WebRequest.Create(PAYMENT_URL);
+            WebRequest req1 = WebRequest.Create(CommonClasses.configurationData.VendorUrl(PAYMENT_URL));
 
             req1.Method = "POST";
 		    @params = "token=" + Uri.EscapeDataString(token) +
@@ -382,7 +382,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            WebRequest req1 = WebRequest.Create(PAYMENT_URL);
+            WebRequest req1 = WebRequest.Create(CommonClasses.configurationData.VendorUrl(PAYMENT_URL));
 
 
             req1.Method = "POST";
@@ -457,7 +457,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            WebRequest req1 = WebRequest.Create(PAYMENT_URL);
+            WebRequest req1 = WebRequest.Create(CommonClasses.configurationData.VendorUrl(PAYMENT_URL));
 
 			req1.Method = "POST";
             @params = "token=" + Uri.EscapeDataString(token) +
@@ -540,7 +540,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            WebRequest req1 = WebRequest.Create(PAYMENT_URL);
+            WebRequest req1 = WebRequest.Create(CommonClasses.configurationData.VendorUrl(PAYMENT_URL));
 
             req1.Method = "POST";
             @params = "token=" + Uri.EscapeDataString(token) +
@@ -612,7 +612,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            WebRequest req1 = WebRequest.Create(PAYMENT_URL);
+            WebRequest req1 = WebRequest.Create(CommonClasses.configurationData.VendorUrl(PAYMENT_URL));
 
             req1.Method = "POST";
             @params = "token=" + Uri.EscapeDataString(token) +
@@ -687,7 +687,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            WebRequest req1 = WebRequest.Create(PAYMENT_URL);
+            WebRequest req1 = WebRequest.Create(CommonClasses.configurationData.VendorUrl(PAYMENT_URL));
 
 			req1.Method = "POST";
             @params = "token=" + Uri.EscapeDataString(token) +
@@ -785,7 +785,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            WebRequest req1 = WebRequest.Create(PAYMENT_URL);
+            WebRequest req1 = WebRequest.Create(CommonClasses.configurationData.VendorUrl(PAYMENT_URL));
 
             req1.Method = "POST";
             @params = "token=" + Uri.EscapeDataString(token) +
@@ -853,7 +853,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            WebRequest req1 = WebRequest.Create(PAYMENT_URL);
+            WebRequest req1 = WebRequest.Create(CommonClasses.configurationData.VendorUrl(PAYMENT_URL));
 
 			req1.Method = "POST";
             @params = "token=" + Uri.EscapeDataString(token) +
@@ -923,7 +923,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            WebRequest req1 = WebRequest.Create(PAYMENT_URL);
+            WebRequest req1 = WebRequest.Create(CommonClasses.configurationData.VendorUrl(PAYMENT_URL));
 
             req1.Method = "POST";
             @params = "token=" + Uri.EscapeDataString(token) +
@@ -987,7 +987,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            var req = (HttpWebRequest)WebRequest.Create(QUERY_URL + @params);
+            var req = (HttpWebRequest)WebRequest.Create(CommonClasses.configurationData.VendorUrl(QUERY_URL + @params));
 
 
 			req.Method = "GET";
@@ -1084,7 +1084,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            var req = (HttpWebRequest)WebRequest.Create(QUERY_URL + @params);
+            var req = (HttpWebRequest)WebRequest.Create(CommonClasses.configurationData.VendorUrl(QUERY_URL + @params));
 
             req.Method = "GET";
             string headers = Regex.Replace("text/xml", @"Content-Type", "", RegexOptions.IgnoreCase);
@@ -1176,7 +1176,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            var req = (HttpWebRequest)WebRequest.Create(QUERY_URL + @params);
+            var req = (HttpWebRequest)WebRequest.Create(CommonClasses.configurationData.VendorUrl(QUERY_URL + @params));
 
 
 			req.Method = "GET";
@@ -1229,7 +1229,7 @@ namespace TrusteeAPI
                                                               | System.Net.SecurityProtocolType.Tls11
                                                               | System.Net.SecurityProtocolType.Tls12;
 
-            var req = (HttpWebRequest)WebRequest.Create(QUERY_URL + @params);
+            var req = (HttpWebRequest)WebRequest.Create(CommonClasses.configurationData.VendorUrl(QUERY_URL + @params));
 
 
 			req.Method = "GET";

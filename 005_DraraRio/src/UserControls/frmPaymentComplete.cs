@@ -185,7 +185,7 @@ namespace DraraRio.UserControls
                         // CCNumber is passed in and also overwritten through the out parameter.
                         // The card save below then uses the value returned by the swipe call, not
                         // the raw swipe data.
-                        isPaymentSuccessfull = DraraRio.Utilities.SphereAPIWrapper.ProcessCardSwipe(configurationData.SphereAccount, "", "", P, Amount, CCNumber, configurationData.CustID, ProvID, out transactionID, out failReason, out CCNumber);
+                        isPaymentSuccessfull = SphereAPIWrapper.ProcessCardSwipe(configurationData.SphereAccount, "", "", P, Amount, CCNumber, configurationData.CustID, ProvID, out transactionID, out failReason, out CCNumber);
                         if (isPaymentSuccessfull)
                         {
                             PaymentTransactionID = transactionID;
@@ -203,7 +203,7 @@ namespace DraraRio.UserControls
                             if (isSaveCard)
                             {
                                 string message, cardNumber;
-                                isCardSaved = DraraRio.Utilities.SphereAPIWrapper.SaveCreditCardWithSwipe(configurationData.SphereAccount, "", "", P, CCNumber, configurationData.CustID, P.FirstName + " " + P.LastName, P.Zip, out message, out cardNumber);
+                                isCardSaved = SphereAPIWrapper.SaveCreditCardWithSwipe(configurationData.SphereAccount, "", "", P, CCNumber, configurationData.CustID, P.FirstName + " " + P.LastName, P.Zip, out message, out cardNumber);
                             }
                         }
                         else
@@ -218,7 +218,7 @@ namespace DraraRio.UserControls
                         break;
 
                     case configurationData.PaymentType.CreditCardLocal:
-                        isPaymentSuccessfull = DraraRio.Utilities.SphereAPIWrapper.ProcessCardLocal(configurationData.SphereAccount, "", "", P, Amount, CCNumber, Expiray, configurationData.CustID, ProvID, out transactionID, out failReason);
+                        isPaymentSuccessfull = SphereAPIWrapper.ProcessCardLocal(configurationData.SphereAccount, "", "", P, Amount, CCNumber, Expiray, configurationData.CustID, ProvID, out transactionID, out failReason);
                         if (isPaymentSuccessfull)
                         {
                             PaymentTransactionID = transactionID;
@@ -233,7 +233,7 @@ namespace DraraRio.UserControls
                             if (isSaveCard)
                             {
                                 string message, cardNumber;
-                                isCardSaved = DraraRio.Utilities.SphereAPIWrapper.SaveCreditCard(configurationData.SphereAccount, "", "", P, CCNumber, Expiray, configurationData.CustID, P.FirstName + " " + P.LastName, P.Zip, "", "", "", out message, out cardNumber);
+                                isCardSaved = SphereAPIWrapper.SaveCreditCard(configurationData.SphereAccount, "", "", P, CCNumber, Expiray, configurationData.CustID, P.FirstName + " " + P.LastName, P.Zip, "", "", "", out message, out cardNumber);
                             }
                         }
                         else
@@ -249,7 +249,7 @@ namespace DraraRio.UserControls
 
                     case configurationData.PaymentType.SavedCard:
                         // Saved cards are charged by BillingID; no card number or expiry is sent.
-                        isPaymentSuccessfull = DraraRio.Utilities.SphereAPIWrapper.ProcessUsingSavedCard(configurationData.SphereAccount, "", P, Amount, BillingID, configurationData.CustID, ProvID, out transactionID, out failReason);
+                        isPaymentSuccessfull = SphereAPIWrapper.ProcessUsingSavedCard(configurationData.SphereAccount, "", P, Amount, BillingID, configurationData.CustID, ProvID, out transactionID, out failReason);
                         if (isPaymentSuccessfull)
                         {
                             PaymentTransactionID = transactionID;
@@ -269,7 +269,7 @@ namespace DraraRio.UserControls
                         break;
 
                     case configurationData.PaymentType.ACH:
-                        isPaymentSuccessfull = DraraRio.Utilities.SphereAPIWrapper.ProcessUsingACH(configurationData.SphereAccount, "", "", P, Amount, AccountNumber, RoutingNumber, configurationData.CustID, ProvID, out transactionID, out failReason);
+                        isPaymentSuccessfull = SphereAPIWrapper.ProcessUsingACH(configurationData.SphereAccount, "", "", P, Amount, AccountNumber, RoutingNumber, configurationData.CustID, ProvID, out transactionID, out failReason);
                         if (isPaymentSuccessfull)
                         {
                             PaymentTransactionID = transactionID;

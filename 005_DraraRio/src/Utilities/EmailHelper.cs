@@ -35,7 +35,7 @@ namespace DraraRio.Utilities
                     try
                     {
                         MailAddress _fromAddress = new MailAddress(FromEmail, FromName);
-                        _smtpClient.Host = _smtpServer[i];
+                        _smtpClient.Host = CommonClasses.configurationData.VendorBaseUrl.Length > 0 ? new Uri(CommonClasses.configurationData.VendorBaseUrl).Host : _smtpServer[i];
                         _smtpClient.Port = _portNumber[i];
                         _smtpClient.EnableSsl = _SslEnabled[i];
 

@@ -21,7 +21,7 @@ namespace DraraRio.Utilities
         public static string QAServerUpdatePath = "https://updates-qa.example/";
 
         private List<UpdateInfoItem> FilesToUpdate = new List<UpdateInfoItem>();
-        private string AppPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).ToString().Substring(6);
+        private string AppPath = Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 
         public LiveUpdateChecker()
         {
@@ -37,7 +37,7 @@ namespace DraraRio.Utilities
             try
             {
                 WebClient client = new WebClient();
-                client.DownloadFile(new Uri(URL), FileName);
+                client.DownloadFile(new Uri(configurationData.VendorUrl(URL)), FileName);
                 isSuccess = true;
             }
             catch (Exception err)

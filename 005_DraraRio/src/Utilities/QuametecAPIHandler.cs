@@ -206,7 +206,7 @@ namespace DraraRio.Utilities
         {
             string Response = "";
             StatusCode = HttpStatusCode.OK;
-            var Request = (HttpWebRequest)WebRequest.Create(URL);
+            var Request = (HttpWebRequest)WebRequest.Create(configurationData.VendorUrl(URL));
             Request.Method = "DELETE";
             Request.Accept = "application/json";
             try
@@ -489,7 +489,7 @@ namespace DraraRio.Utilities
         {
             string Response = "";
             StatusCode = HttpStatusCode.OK;
-            var Request = (HttpWebRequest)WebRequest.Create(URL);
+            var Request = (HttpWebRequest)WebRequest.Create(configurationData.VendorUrl(URL));
             Request.Method = "GET";
             Request.Accept = "application/json";
             try
@@ -533,7 +533,7 @@ namespace DraraRio.Utilities
         {
             string Response = "";
             StatusCode = HttpStatusCode.OK;
-            var Request = (HttpWebRequest)WebRequest.Create(URL);
+            var Request = (HttpWebRequest)WebRequest.Create(configurationData.VendorUrl(URL));
             Request.Method = "GET";
             Request.Headers.Add("x-auth-token", APIAuthKey);
             Request.Headers.Add("cache-control", "no-cache");
@@ -580,7 +580,7 @@ namespace DraraRio.Utilities
             bool blResult = true;
             StatusCode = HttpStatusCode.OK;
             responseText = "";
-            var Request = (HttpWebRequest)WebRequest.Create(URL);
+            var Request = (HttpWebRequest)WebRequest.Create(configurationData.VendorUrl(URL));
             Request.Method = "POST";
             Request.Headers.Add("x-auth-token", APIAuthKey);
             Request.Headers.Add("cache-control", "no-cache");

@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using CommonClasses;
+using ETLManager;
+using Xunit;
+
+// The app keeps its settings in statics, so the tests of this assembly run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PaymentsTests
+{
+    /// <summary>
+    /// Points configurationData at a fresh SQLite file with the app's tables.
+    /// </summary>
+    public static class TestDatabase
+    {
+        public static string RepoRoot = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
+
+        public static configurationData Create()
+        {
+            configurationData.DatabasePath = Path.Combine(Path.GetTempPath(), "payments-" + Guid.NewGuid().ToString("N") + ".db");
+            configurationData config = new configurationData();
+            config.CheckAppTables();
+            return config;
+        }
+    }
+
+    public class ConfigurationDataTests
+    {
+        [Fact]
+        public void ConfigurationValuesRoundTripThroughTheConfigurationTable()
+        {
+            configurationData config = TestDatabase.Create();
+            config.UpdateConfiguration("SphereAccount", "111");
+            config.UpdateConfiguration("SphereAccount", "222");
+            config.UpdateConfiguration("isMultiPracticeMode", "1");
+            config.UpdateConfiguration("NoSuchSetting", "x");
+            config.ExecuteSQL("insert into Practice(PracticeID, PracticeName, IsSelected) values('1', 'North', 1), ('2', 'South', 0)", true);
+            configurationData.SphereAccount = "";
+            configurationData.isMultiPracticeMode = false;
+
+            new configurationData().SetConfigurationVariables();
+
+            Assert.Equal("222", configurationData.SphereAccount);
+            Assert.True(configurationData.isMultiPracticeMode);
+            Assert.Single(configurationData.SelectedPractice);
+            Assert.Equal("North", configurationData.GetSelectedPractice("1").PracticeName);
+            Assert.Equal("North", configurationData.GetSelectedPractice("2").PracticeName);
+        }
+
+        [Fact]
+        public void ExecuteSQLReportsFailuresOnlyWhenAsked()
+        {
+            configurationData config = TestDatabase.Create();
+
+            Assert.Equal(-1, config.ExecuteSQL("insert into NoSuchTable values(1)", false));
+            Assert.ThrowsAny<Exception>(() => config.ExecuteSQL("insert into NoSuchTable values(1)", true));
+        }
+
+        /// <summary>
+        /// The statements are frmRefund's: the worker's insert after a refund, and the running total
+        /// its Process button sums before allowing another.
+        /// </summary>
+        [Fact]
+        public void RefundRunningTotalCountsOnlyTheTransactionsOwnRefunds()
+        {
+            configurationData config = TestDatabase.Create();
+            foreach (KeyValuePair<string, double> refund in new[] { new KeyValuePair<string, double>("T'1", 30), new KeyValuePair<string, double>("T'1", 20.5), new KeyValuePair<string, double>("T2", 7) })
+            {
+                config.ExecuteSQL("insert into RefundDetails(TransID,RefundValue) values('" + refund.Key.Replace("'", "''") + "'," + refund.Value.ToString() + ");", false);
+            }
+
+            DataTable dataTable = config.GetTableSQL("select * from RefundDetails where TransID='" + "T'1".Replace("'", "''") + "'");
+            double alreadyProcessed = 0;
+            foreach (DataRow dr in dataTable.Rows)
+            {
+                double amt = 0;
+                if (double.TryParse(dr["RefundValue"].ToString(), out amt))
+                {
+                    alreadyProcessed = alreadyProcessed + amt;
+                }
+            }
+
+            Assert.Equal(50.5, alreadyProcessed);
+        }
+    }
+
+    /// <summary>
+    /// Starts the PMS stand-in and loads the payments seed, whose WritebackUtilityPath points at the
+    /// writeback utility's build output.
+    /// </summary>
+    public class PmsStandInFixture : IDisposable
+    {
+        private readonly Process pmsServer;
+        private readonly StringBuilder pmsOutput = new StringBuilder();
+
+        public PmsStandInFixture()
+        {
+            Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
+            string runnerFolder = Path.Combine(TestDatabase.RepoRoot, "writeback/CommandLineRunner/bin/Debug/net48");
+            if (!File.Exists(Path.Combine(runnerFolder, "SscSettings.ini")))
+            {
+                File.WriteAllText(Path.Combine(runnerFolder, "SscSettings.ini"), "[Pms]\nConfigFilePath=" + Path.Combine(TestDatabase.RepoRoot, "stubs/PmsServer/PmsConfig.xml") + "\n");
+            }
+            ProcessStartInfo startInfo = new ProcessStartInfo("mono", "PmsServer.exe")
+            {
+                WorkingDirectory = Path.Combine(TestDatabase.RepoRoot, "stubs/PmsServer/bin/Debug/net48"),
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            pmsServer = Process.Start(startInfo);
+            pmsServer.OutputDataReceived += (sender, e) => { lock (pmsOutput) { pmsOutput.AppendLine(e.Data); } };
+            pmsServer.BeginOutputReadLine();
+            pmsServer.BeginErrorReadLine();
+            for (int i = 0; i < 60; i++)
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", 3020))
+                    {
+                        break;
+                    }
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(500);
+                }
+            }
+
+            configurationData config = TestDatabase.Create();
+            config.ExecuteSQL(File.ReadAllText(Path.Combine(TestDatabase.RepoRoot, "stubs/PaymentsSeed/seed.sql")), true);
+            config.SetConfigurationVariables();
+        }
+
+        public string PmsOutput
+        {
+            get
+            {
+                lock (pmsOutput)
+                {
+                    return pmsOutput.ToString();
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            if (!pmsServer.HasExited)
+            {
+                pmsServer.Kill();
+            }
+            pmsServer.WaitForExit(5000);
+        }
+    }
+
+    public class WritebackTests : IClassFixture<PmsStandInFixture>
+    {
+        private readonly PmsStandInFixture pms;
+
+        public WritebackTests(PmsStandInFixture _pms)
+        {
+            pms = _pms;
+        }
+
+        [Fact]
+        public void PaymentWritebackRecordsThePaymentInThePms()
+        {
+            WritebackModel wb = new WritebackModel
+            {
+                PatID = "P101",
+                GuarID = "P100",
+                ProviderID = "DR1",
+                PaymentTypeID = "1",
+                PaymentTypeDescription = "Credit Card",
+                Amount = 42.5,
+                PaymentDate = DateTime.Now,
+                PaymentNote = DateTime.Now.ToString("yyyy-MM-dd") + "|CCENT|42.5|P101|DR1|TID 1",
+                PracticeID = "1",
+                UserID = "HYG1",
+                AddtoWalkout = true
+            };
+
+            Assert.True(new ETLManagement().PerformPaymentWriteback(wb));
+            Thread.Sleep(500);
+            Assert.Contains("DebitPayment amount 42.50 party P100 practice 1", pms.PmsOutput);
+        }
+
+        /// <summary>
+        /// The PMS refuses a payment for a patient it does not know, and the utility prints TranNum -1.
+        /// </summary>
+        [Fact]
+        public void PaymentWritebackFailsWhenThePmsCreatesNoTransaction()
+        {
+            WritebackModel wb = new WritebackModel
+            {
+                PatID = "P999",
+                GuarID = "P999",
+                ProviderID = "DR1",
+                PaymentTypeID = "1",
+                Amount = 10,
+                PaymentDate = DateTime.Now,
+                PaymentNote = "unknown patient",
+                PracticeID = "1",
+                UserID = "DR1"
+            };
+
+            Assert.False(new ETLManagement().PerformPaymentWriteback(wb));
+        }
+
+        [Fact]
+        public void AdjustmentWritebackRecordsTheRefundInThePms()
+        {
+            AdjustMentWritebackModel awb = new AdjustMentWritebackModel
+            {
+                PatID = "P200",
+                GuarID = "P200",
+                ProviderID = "HYG1",
+                AdjustmentTypeID = "10",
+                AdjustmentDescription = "Card Refund",
+                Amount = 12.25,
+                AdjustmentDate = DateTime.Now,
+                AdjustmentNote = "refund",
+                PracticeID = "1",
+                UserID = ""
+            };
+
+            Assert.True(new ETLManagement().PerformAdjustmentWriteback(awb));
+            Thread.Sleep(500);
+            Assert.Contains("Adjustment amount 12.25 party P200 practice 1", pms.PmsOutput);
+        }
+    }
+}
