@@ -381,7 +381,8 @@ namespace PaymentsTests.Screens
             DataTable config = new configurationData().GetTableSQL("select Key, Value from Configuration where Key in ('PMSUserID', 'UserEmail')");
             Assert.Equal(2, config.Rows.Count);
             Assert.True(Ui.Call(() => login.objMain.Visible && !login.Visible));
-            Ui.WaitFor(() => Ui.Get<Label>(login.objMain, "lblUpdateStatus").Text != "Checking for updates...");
+            // The update offer is a modal box: wait until it has been answered before opening another window.
+            Ui.WaitFor(() => Ui.Messages.Any(m => m.StartsWith("Updates are available:")) && !Application.OpenForms.Cast<Form>().Any(f => f.Modal && f.Visible));
 
             List<ucrAppointment> cards = Ui.Call(() => Ui.Get<FlowLayoutPanel>(login.objMain, "flpAppointments").Controls.Cast<ucrAppointment>().ToList());
             Assert.Equal(new[] { "Mary Smith", "Tom Smith", "Lisa Jones", "Omar Haddad" }, cards.Select(c => c.PatNameText));
@@ -403,7 +404,7 @@ namespace PaymentsTests.Screens
             });
             Ui.WaitFor(() => Ui.Get<Label>(main, "lblUpdateStatus").Text != "Checking for updates...");
             Assert.True(main.isUpdateFound);
-            Assert.Contains(Ui.Messages, m => m.StartsWith("Updates are available:") && m.Contains("ReleaseNotes.txt"));
+            Ui.WaitFor(() => Ui.Messages.Any(m => m.StartsWith("Updates are available:") && m.Contains("ReleaseNotes.txt")));
             Ui.Call(() => main.Close());
         }
 
@@ -725,7 +726,7 @@ namespace PaymentsTests.Screens
                 Assert.True(pc.isPaymentSuccessfull);
                 Assert.Equal("Unable to add transaction in " + configurationData.PMSName, Ui.Get<Label>(pc, "labelPMSWriteback").Text);
                 Assert.False(Ui.Call(() => Ui.Get<Button>(pc, "btnLogin").Visible));
-                Assert.Contains(Ui.Messages, m => m.StartsWith("Unable to add payment in "));
+                Ui.WaitFor(() => Ui.Messages.Any(m => m.StartsWith("Unable to add payment in ")));
                 Finish(pc, frm, pay);
             }
             finally
