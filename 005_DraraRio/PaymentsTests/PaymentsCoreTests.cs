@@ -4,7 +4,6 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using CommonClasses;
 using ETLManager;
@@ -28,6 +27,77 @@ namespace PaymentsTests
             configurationData config = new configurationData();
             config.CheckAppTables();
             return config;
+        }
+    }
+
+    /// <summary>
+    /// Runs the stand-ins from their build output and loads the payments seed.
+    /// </summary>
+    public static class StandIn
+    {
+        /// <summary>
+        /// Starts a stand-in, collecting the lines it prints, and waits until its port answers.
+        /// </summary>
+        public static Process Start(string exe, int port, List<string> lines)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(TestDatabase.RepoRoot, exe) + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            Process p = new Process { StartInfo = info };
+            p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
+            p.ErrorDataReceived += (s, e) => { };
+            p.Start();
+            p.BeginOutputReadLine();
+            p.BeginErrorReadLine();
+            DateTime end = DateTime.Now.AddSeconds(60);
+            while (true)
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", port))
+                    {
+                        return p;
+                    }
+                }
+                catch (SocketException)
+                {
+                    if (DateTime.Now > end)
+                    {
+                        p.Kill();
+                        throw new TimeoutException(exe + " did not answer on port " + port);
+                    }
+                    Thread.Sleep(200);
+                }
+            }
+        }
+
+        public static void Stop(Process p)
+        {
+            if (!p.HasExited)
+            {
+                p.Kill();
+            }
+            p.WaitForExit(5000);
+        }
+
+        /// <summary>
+        /// Points the writeback utility at the PMS configuration file when nothing else has, and loads
+        /// the seed, whose VendorBaseUrl and WritebackUtilityPath point the app at the stand-ins.
+        /// </summary>
+        public static void LoadSeed()
+        {
+            Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
+            string runnerFolder = Path.Combine(TestDatabase.RepoRoot, "writeback/CommandLineRunner/bin/Debug/net48");
+            if (!File.Exists(Path.Combine(runnerFolder, "SscSettings.ini")))
+            {
+                File.WriteAllText(Path.Combine(runnerFolder, "SscSettings.ini"), "[Pms]\nConfigFilePath=" + Path.Combine(TestDatabase.RepoRoot, "stubs/PmsServer/PmsConfig.xml") + "\n");
+            }
+            configurationData config = TestDatabase.Create();
+            config.ExecuteSQL(File.ReadAllText(Path.Combine(TestDatabase.RepoRoot, "stubs/PaymentsSeed/seed.sql")), true);
+            config.SetConfigurationVariables();
         }
     }
 
@@ -97,66 +167,29 @@ namespace PaymentsTests
     /// </summary>
     public class PmsStandInFixture : IDisposable
     {
+        private readonly List<string> pmsLines = new List<string>();
         private readonly Process pmsServer;
-        private readonly StringBuilder pmsOutput = new StringBuilder();
 
         public PmsStandInFixture()
         {
-            Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
-            string runnerFolder = Path.Combine(TestDatabase.RepoRoot, "writeback/CommandLineRunner/bin/Debug/net48");
-            if (!File.Exists(Path.Combine(runnerFolder, "SscSettings.ini")))
-            {
-                File.WriteAllText(Path.Combine(runnerFolder, "SscSettings.ini"), "[Pms]\nConfigFilePath=" + Path.Combine(TestDatabase.RepoRoot, "stubs/PmsServer/PmsConfig.xml") + "\n");
-            }
-            ProcessStartInfo startInfo = new ProcessStartInfo("mono", "PmsServer.exe")
-            {
-                WorkingDirectory = Path.Combine(TestDatabase.RepoRoot, "stubs/PmsServer/bin/Debug/net48"),
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
-            };
-            pmsServer = Process.Start(startInfo);
-            pmsServer.OutputDataReceived += (sender, e) => { lock (pmsOutput) { pmsOutput.AppendLine(e.Data); } };
-            pmsServer.BeginOutputReadLine();
-            pmsServer.BeginErrorReadLine();
-            for (int i = 0; i < 60; i++)
-            {
-                try
-                {
-                    using (new TcpClient("127.0.0.1", 3020))
-                    {
-                        break;
-                    }
-                }
-                catch (SocketException)
-                {
-                    Thread.Sleep(500);
-                }
-            }
-
-            configurationData config = TestDatabase.Create();
-            config.ExecuteSQL(File.ReadAllText(Path.Combine(TestDatabase.RepoRoot, "stubs/PaymentsSeed/seed.sql")), true);
-            config.SetConfigurationVariables();
+            pmsServer = StandIn.Start("stubs/PmsServer/bin/Debug/net48/PmsServer.exe", 3020, pmsLines);
+            StandIn.LoadSeed();
         }
 
         public string PmsOutput
         {
             get
             {
-                lock (pmsOutput)
+                lock (pmsLines)
                 {
-                    return pmsOutput.ToString();
+                    return string.Join("\n", pmsLines);
                 }
             }
         }
 
         public void Dispose()
         {
-            if (!pmsServer.HasExited)
-            {
-                pmsServer.Kill();
-            }
-            pmsServer.WaitForExit(5000);
+            StandIn.Stop(pmsServer);
         }
     }
 

@@ -13,7 +13,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -35,57 +34,13 @@ namespace PaymentsTests.Screens
 
         public ScreensFixture()
         {
-            Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
-            string runner = Path.Combine(TestDatabase.RepoRoot, "writeback/CommandLineRunner/bin/Debug/net48");
-            if (!File.Exists(Path.Combine(runner, "SscSettings.ini")))
-            {
-                File.WriteAllText(Path.Combine(runner, "SscSettings.ini"), "[Pms]\nConfigFilePath=" + Path.Combine(TestDatabase.RepoRoot, "stubs/PmsServer/PmsConfig.xml") + "\n");
-            }
-            Start("stubs/PmsServer/bin/Debug/net48/PmsServer.exe", 3020, PmsLines);
-            Start("stubs/VendorServer/bin/Debug/net48/VendorServer.exe", 8085, new List<string>());
-            configurationData config = TestDatabase.Create();
-            config.ExecuteSQL(File.ReadAllText(Path.Combine(TestDatabase.RepoRoot, "stubs/PaymentsSeed/seed.sql")), true);
-            config.SetConfigurationVariables();
+            servers.Add(StandIn.Start("stubs/PmsServer/bin/Debug/net48/PmsServer.exe", 3020, PmsLines));
+            servers.Add(StandIn.Start("stubs/VendorServer/bin/Debug/net48/VendorServer.exe", 8085, new List<string>()));
+            StandIn.LoadSeed();
             configurationData.UserEmail = "frontdesk@practice1.test";
             configurationData.UserPass = "Front#Desk1";
             // A key cached by earlier tests belongs to a vendor stand-in that has since stopped.
             typeof(QuametecAPIHandler).GetField("APIAuthKey", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "");
-        }
-
-        private void Start(string exe, int port, List<string> lines)
-        {
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(TestDatabase.RepoRoot, exe) + "\"")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
-            };
-            Process p = new Process { StartInfo = info };
-            p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
-            p.ErrorDataReceived += (s, e) => { };
-            p.Start();
-            p.BeginOutputReadLine();
-            p.BeginErrorReadLine();
-            servers.Add(p);
-            DateTime end = DateTime.Now.AddSeconds(60);
-            while (true)
-            {
-                try
-                {
-                    using (new TcpClient("127.0.0.1", port))
-                    {
-                        return;
-                    }
-                }
-                catch (SocketException)
-                {
-                    if (DateTime.Now > end)
-                    {
-                        throw new TimeoutException(exe + " did not answer on port " + port);
-                    }
-                    Thread.Sleep(200);
-                }
-            }
         }
 
         /// <summary>
@@ -108,17 +63,7 @@ namespace PaymentsTests.Screens
 
         public void Dispose()
         {
-            foreach (Process p in servers)
-            {
-                try
-                {
-                    p.Kill();
-                    p.WaitForExit(5000);
-                }
-                catch (InvalidOperationException)
-                {
-                }
-            }
+            servers.ForEach(StandIn.Stop);
         }
     }
 

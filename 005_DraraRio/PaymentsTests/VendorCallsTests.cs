@@ -3,8 +3,7 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
-using System.Threading;
+using System.Collections.Generic;
 using CommonClasses;
 using DraraRio;
 using DraraRio.Utilities;
@@ -23,45 +22,13 @@ namespace PaymentsTests.Vendor
 
         public VendorStandInFixture()
         {
-            string folder = Path.Combine(TestDatabase.RepoRoot, "stubs/VendorServer/bin/Debug/net48");
-            vendorServer = Process.Start(new ProcessStartInfo("mono", "VendorServer.exe")
-            {
-                WorkingDirectory = folder,
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
-            });
-            vendorServer.OutputDataReceived += (sender, e) => { };
-            vendorServer.ErrorDataReceived += (sender, e) => { };
-            vendorServer.BeginOutputReadLine();
-            vendorServer.BeginErrorReadLine();
-            for (int i = 0; i < 60; i++)
-            {
-                try
-                {
-                    using (new TcpClient("127.0.0.1", 8085))
-                    {
-                        break;
-                    }
-                }
-                catch (SocketException)
-                {
-                    Thread.Sleep(500);
-                }
-            }
-
-            configurationData config = TestDatabase.Create();
-            config.ExecuteSQL(File.ReadAllText(Path.Combine(TestDatabase.RepoRoot, "stubs/PaymentsSeed/seed.sql")), true);
-            config.SetConfigurationVariables();
+            vendorServer = StandIn.Start("stubs/VendorServer/bin/Debug/net48/VendorServer.exe", 8085, new List<string>());
+            StandIn.LoadSeed();
         }
 
         public void Dispose()
         {
-            if (!vendorServer.HasExited)
-            {
-                vendorServer.Kill();
-            }
-            vendorServer.WaitForExit(5000);
+            StandIn.Stop(vendorServer);
         }
     }
 
