@@ -267,7 +267,7 @@ namespace PaymentsTests.Screens
         }
 
         [Fact]
-        public void Login_RefusesEmptyFieldAndWrongAccount()
+        public void Login_RefusesEmptyFieldWrongPasswordAndWrongAccount()
         {
             string account = configurationData.SphereAccount;
             try
@@ -279,6 +279,13 @@ namespace PaymentsTests.Screens
                     Set(frm, "txtEmail", "");
                     Ui.Click(frm, "btnLogin_Click");
                     Assert.Equal("Please enter email and password.", Ui.Get<Label>(frm, "lblError").Text);
+
+                    Set(frm, "txtEmail", "frontdesk@practice1.test");
+                    Set(frm, "txtPassword", "Wrong#Pass7");
+                    Ui.Click(frm, "btnLogin_Click");
+                    Assert.Equal("Invalid email or password.", Ui.Get<Label>(frm, "lblError").Text);
+                    Assert.Equal("Front#Desk1", configurationData.UserPass);
+                    Set(frm, "txtPassword", "Front#Desk1");
 
                     configurationData.SphereAccount = "999999";
                     Set(frm, "txtEmail", "frontdesk@practice1.test");

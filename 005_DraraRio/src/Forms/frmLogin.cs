@@ -1,5 +1,6 @@
 using CommonClasses;
 using DraraRio.UserControls;
+using DraraRio.Utilities;
 using ETLManager;
 using System;
 using System.ComponentModel;
@@ -9,9 +10,10 @@ using System.Windows.Forms;
 namespace DraraRio
 {
     /// <summary>
-    /// First window: keeps the user's email and password in the configuration, checks the
-    /// configured payment account, asks for the practice management user when none is set, then
-    /// opens the main form. Closing the main form closes this one and ends the application.
+    /// First window: signs the user in at the mobile API and keeps the email and password in the
+    /// configuration, checks the configured payment account, asks for the practice management user
+    /// when none is set, then opens the main form. Closing the main form closes this one and ends
+    /// the application.
     /// </summary>
     public class frmLogin : Form
     {
@@ -60,6 +62,14 @@ namespace DraraRio
             if (txtEmail.Text.Trim().Length == 0 || txtPassword.Text.Length == 0)
             {
                 lblError.Text = "Please enter email and password.";
+                return;
+            }
+            Cursor = Cursors.WaitCursor;
+            bool isSignedIn = new QuametecAPIHandler().SignIn(txtEmail.Text.Trim(), txtPassword.Text);
+            Cursor = Cursors.Default;
+            if (!isSignedIn)
+            {
+                lblError.Text = "Invalid email or password.";
                 return;
             }
             configurationData.UserEmail = txtEmail.Text.Trim();

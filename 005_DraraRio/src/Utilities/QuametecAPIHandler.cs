@@ -58,29 +58,10 @@ namespace DraraRio.Utilities
 
                     //Log in to mobilizer and get account ID
                     string stResponseStringVersion3;
-                    // A failed mobilizer sign-in is swallowed so the V2 sign-in below still runs.
-                    // MobilizerAccountID then keeps its previous value, which is empty until one
-                    // sign-in succeeds.
-                    try
-                    {
-                        MobilizerAuthRequest objMobAuth = new MobilizerAuthRequest();
-                        objMobAuth.app_id = appid;
-                        objMobAuth.app_key = appkey;
-                        objMobAuth.app_name = this.appname;
-                        objMobAuth.un = configurationData.UserEmail;
-                        objMobAuth.pw = configurationData.UserPass;
-                        objMobAuth.unique_id = Guid.NewGuid().ToString();
-
-                        string stResponseStringMobilizer = "";
-                        bool blStatus = PostAPIResponse(MobilizerURL + "users/signin", objMobAuth, out _StatusCode,out stResponseStringMobilizer);
-                        if (_StatusCode == HttpStatusCode.OK)
-                        {
-                            MobilizerV3Response objMobRes = JsonConvert.DeserializeObject<MobilizerV3Response>(stResponseStringMobilizer);
-                            MobilizerAccountID = objMobRes.response.account_id;
-                        }
-
-                    }
-                    catch { }
+                    // A failed mobilizer sign-in returns false and the V2 sign-in below still
+                    // runs. MobilizerAccountID then keeps its previous value, which is empty until
+                    // one sign-in succeeds.
+                    SignIn(configurationData.UserEmail, configurationData.UserPass);
                     
                     //Log in to API:
                     stResponseStringVersion3 = GetAPIResponse(APIURL + "start?app_id=" + this.appid + "&app_key=" + this.appkey + "&office_id=" + configurationData.MasterCustomerID + "&secret_key=" + configurationData.SecreteKey, out _StatusCode);
@@ -102,6 +83,39 @@ namespace DraraRio.Utilities
                 FileLogger.AppendLog("Error", "QuametecAPIHandler.SetAuthKey()", "Error in V2 API Call:" + ex.Message);
 
             }
+        }
+
+        /// <summary>
+        /// Signs the user in at the mobile API (users/signin) and keeps the account ID it returns.
+        /// True only on a 200 response; any other answer, or none, gives false.
+        /// </summary>
+        public bool SignIn(string Email, string Password)
+        {
+            try
+            {
+                HttpStatusCode _StatusCode;
+                MobilizerAuthRequest objMobAuth = new MobilizerAuthRequest();
+                objMobAuth.app_id = appid;
+                objMobAuth.app_key = appkey;
+                objMobAuth.app_name = this.appname;
+                objMobAuth.un = Email;
+                objMobAuth.pw = Password;
+                objMobAuth.unique_id = Guid.NewGuid().ToString();
+
+                string stResponseStringMobilizer = "";
+                bool blStatus = PostAPIResponse(MobilizerURL + "users/signin", objMobAuth, out _StatusCode,out stResponseStringMobilizer);
+                if (blStatus && _StatusCode == HttpStatusCode.OK)
+                {
+                    MobilizerV3Response objMobRes = JsonConvert.DeserializeObject<MobilizerV3Response>(stResponseStringMobilizer);
+                    MobilizerAccountID = objMobRes.response.account_id;
+                    return true;
+                }
+            }
+            catch (Exception ex)
+            {
+                FileLogger.AppendLog("Error", "QuametecAPIHandler.SignIn()", "Error in V3 API Call:" + ex.Message);
+            }
+            return false;
         }
 
         /// <summary>
