@@ -307,9 +307,15 @@ namespace PaymentsTests.Screens
         {
             configurationData.PMSUserID = "";
             Form opened = null;
+            bool cancelled = false;
             Ui.OnDialog = f =>
             {
-                if (f is frmUserSelection)
+                if (f is frmUserSelection && !cancelled)
+                {
+                    cancelled = true;
+                    Ui.Click(f, "btnCancel_Click");
+                }
+                else if (f is frmUserSelection)
                 {
                     Ui.Get<ComboBox>(f, "cboProvider").SelectedIndex = 1;
                     Ui.Click(f, "btnSelect_Click");
@@ -329,6 +335,11 @@ namespace PaymentsTests.Screens
                 Ui.Click(frm, "btnLogin_Click");
                 return frm;
             });
+            Assert.True(cancelled);
+            Assert.Equal("", configurationData.PMSUserID);
+            Assert.True(Ui.Call(() => login.objMain == null && login.Visible));
+            Assert.Equal("Please select a practice management user.", Ui.Call(() => Ui.Get<Label>(login, "lblError").Text));
+            Ui.Call(() => Ui.Click(login, "btnLogin_Click"));
             Assert.Equal("HYG1", configurationData.PMSUserID);
             DataTable config = new configurationData().GetTableSQL("select Key, Value from Configuration where Key in ('PMSUserID', 'UserEmail')");
             Assert.Equal(2, config.Rows.Count);

@@ -12,8 +12,8 @@ namespace DraraRio
     /// <summary>
     /// First window: signs the user in at the mobile API and keeps the email and password in the
     /// configuration, checks the configured payment account, asks for the practice management user
-    /// when none is set, then opens the main form. Closing the main form closes this one and ends
-    /// the application.
+    /// when none is set (staying open while none is picked), then opens the main form. Closing the
+    /// main form closes this one and ends the application.
     /// </summary>
     public class frmLogin : Form
     {
@@ -91,6 +91,11 @@ namespace DraraRio
             {
                 frmUserSelection objUserSelection = new frmUserSelection(objETL.GetPMSUsers());
                 objUserSelection.ShowDialog(this);
+                if (string.IsNullOrEmpty(configurationData.PMSUserID))
+                {
+                    lblError.Text = "Please select a practice management user.";
+                    return;
+                }
             }
             objMain = new frmMain();
             objMain.FormClosed += frmMain_FormClosed;
