@@ -50,7 +50,12 @@ namespace UpdateWorldpayApp
                     // Skip this process in case the updater shares the name, so it never kills
                     // itself.
                     if (p.Id != currentProcess.Id)
-                        p.Kill();                   
+                    {
+                        // Kill only signals the process; waiting lets it release its files
+                        // before they are replaced.
+                        p.Kill();
+                        p.WaitForExit();
+                    }
                 }
                 return true;
             }
@@ -116,8 +121,15 @@ namespace UpdateWorldpayApp
                     }
                     else
                     {
-                        // New files with no existing counterpart are copied with no backup.
-                        File.Copy(fi.FullName, Application.StartupPath + @"\" + fi.Name, true);
+                        try
+                        {
+                            // New files with no existing counterpart are copied with no backup.
+                            File.Copy(fi.FullName, Application.StartupPath + @"\" + fi.Name, true);
+                        }
+                        catch (Exception ex)
+                        {
+                            AppendLog("error", "UpdaterClass:CopyUpdateFiles", ex.Message);
+                        }
                     }
 
                 }
@@ -138,10 +150,11 @@ namespace UpdateWorldpayApp
             try
             {
                 if (!System.IO.Directory.Exists(filePath + @"\\Logs")) System.IO.Directory.CreateDirectory(filePath + @"\\Logs");
-                sw = new StreamWriter(filePath + @"\Logs" + @"\" + filename + ".log", true, Encoding.UTF8);
-                // Fields are tab-separated: local time, fixed tag, module, message.
-                sw.WriteLine(DateTime.Now.ToString() + "	SphereApp App	" + ModuleName + "	" + logtext);
-                sw.Close();
+                using (sw = new StreamWriter(filePath + @"\Logs" + @"\" + filename + ".log", true, Encoding.UTF8))
+                {
+                    // Fields are tab-separated: local time, fixed tag, module, message.
+                    sw.WriteLine(DateTime.Now.ToString() + "	SphereApp App	" + ModuleName + "	" + logtext);
+                }
             }
             catch (Exception e)
             {
