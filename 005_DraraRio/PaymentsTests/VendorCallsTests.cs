@@ -34,7 +34,7 @@ namespace PaymentsTests.Vendor
 
     /// <summary>
     /// The payments app's vendor calls that no screen makes, each through the stand-in with two
-    /// inputs and one the code or the vendor refuses.
+    /// inputs and one the code or the vendor refuses; and the gateway failures of the screens' calls.
     /// </summary>
     public class VendorCallsTests : IClassFixture<VendorStandInFixture>
     {
@@ -59,6 +59,34 @@ namespace PaymentsTests.Vendor
             Assert.Equal("Invalid credit card details.", response);
             Assert.False(InsurancePayment(10, "4111111111111111", "0124", out transID, out response));
             Assert.Equal("Credit card payment declined.", response);
+        }
+
+        /// <summary>
+        /// A bad-data reply, or no gateway answering, fails the call.
+        /// </summary>
+        [Fact]
+        public void GatewayFailuresAreNotReportedAsSuccess()
+        {
+            string transID, response, masked;
+            Assert.False(SphereAPIWrapper.SaveCreditCard(configurationData.SphereAccount, "", "", Lisa, "4111111111111112", "1230", configurationData.CustID, "Lisa Jones", "", "", "", "", out transID, out response));
+            Assert.Equal("Invalid credit card details.", response);
+            Assert.False(SphereAPIWrapper.ProcessUsingSavedCard(configurationData.SphereAccount, "", Lisa, 10, "B09999", configurationData.CustID, "HYG1", out transID, out response));
+            Assert.False(SphereAPIWrapper.RefundTransaction(configurationData.SphereAccount, "", "", Lisa, 10, configurationData.CustID, "HYG1", "025-0999999", out transID, out response));
+
+            string vendorBaseUrl = configurationData.VendorBaseUrl;
+            configurationData.VendorBaseUrl = "http://127.0.0.1:1";
+            try
+            {
+                Assert.False(SphereAPIWrapper.ProcessCardLocal(configurationData.SphereAccount, "", "", Lisa, 10, "4111111111111111", "1230", configurationData.CustID, "HYG1", out transID, out response));
+                Assert.False(SphereAPIWrapper.ProcessCardSwipe(configurationData.SphereAccount, "", "", Lisa, 10, ";4111111111111111=30121010000?", configurationData.CustID, "HYG1", out transID, out response, out masked));
+                Assert.False(SphereAPIWrapper.ProcessUsingACH(configurationData.SphereAccount, "", "", Lisa, 10, "12345678", "021000021", configurationData.CustID, "HYG1", out transID, out response));
+                Assert.False(InsurancePayment(10, "4111111111111111", "1229", out transID, out response));
+                Assert.False(SphereAPIWrapper.ValidateCustID(configurationData.SphereAccount, out response));
+            }
+            finally
+            {
+                configurationData.VendorBaseUrl = vendorBaseUrl;
+            }
         }
 
         [Fact]

@@ -25,8 +25,10 @@ namespace DraraRio
                 return success;
                
             }
-            catch
+            catch (Exception ex)
             {
+                ErrorReason = ex.Message;
+                success = false;
             }
             return success;
         }
@@ -126,6 +128,7 @@ namespace DraraRio
             catch (Exception ex)
             {
                 Response = ex.Message+ ex.StackTrace;
+                success = false;
             }
             return success;
         }
@@ -153,7 +156,7 @@ namespace DraraRio
                 string url = "";
 
                 Response = TrusteeAPI.TrusteeProxy.postPaymentLocal(SphereAccount, amount, CreditCardNumber, CCExpiry, InsurancUserdefined, out success, out Response);
-                if (Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
+                if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
                     success = false;
                     string[] CustomFieldSets = Response.Split('\n');
@@ -221,6 +224,7 @@ namespace DraraRio
             catch (Exception ex)
             {
                 Response = ex.Message + ex.StackTrace;
+                success = false;
             }
             return success;
         }
@@ -246,7 +250,7 @@ namespace DraraRio
                 string url = "";
 
                 Response = TrusteeAPI.TrusteeProxy.postPaymenSwipe(SphereAccount, amount, CreditCardNumber, userdefined, out success, out Response);
-                if (Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
+                if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
                     success = false;
 
@@ -318,6 +322,7 @@ namespace DraraRio
             catch (Exception ex)
             {
                 Response = ex.Message;
+                success = false;
             }
             return success;
         }
@@ -344,7 +349,7 @@ namespace DraraRio
                 string url = "";
 
                 Response = TrusteeAPI.TrusteeProxy.postPaymentSavedCard(SphereAccount, amount, BillingID, userdefined, out success, out Response);
-                if (Response.ToLower().Contains("error")  || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
+                if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
                     success = false;
 
@@ -392,6 +397,7 @@ namespace DraraRio
             catch (Exception ex)
             {
                 Response = ex.Message;
+                success = false;
             }
             return success;
         }
@@ -417,7 +423,7 @@ namespace DraraRio
 
                 Response = TrusteeAPI.TrusteeProxy.postPaymentACH(SphereAccount, amount, AccountNumber, RoutingNumber, userdefined, out success, out Response);
                 
-                if (Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
+                if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
                     success = false;
 
@@ -464,6 +470,7 @@ namespace DraraRio
             catch (Exception ex)
             {
                 Response = ex.Message;
+                success = false;
             }
             return success;
         }
@@ -488,7 +495,7 @@ namespace DraraRio
 
                 string url = "";
                 Response = TrusteeAPI.TrusteeProxy.ProcessRefund(SphereAccount, amount, OriginalTransactionID, userdefined, out success, out Response);
-                if (Response.ToLower().Contains("error") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
+                if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
                     success = false;
 
@@ -536,6 +543,7 @@ namespace DraraRio
             catch (Exception ex)
             {
                 Response = ex.Message;
+                success = false;
             }
             return success;
         }
@@ -560,7 +568,7 @@ namespace DraraRio
 
                 string url = "";
                 Response = TrusteeAPI.TrusteeProxy.ProcessReversal(SphereAccount, OriginalTransactionID, userdefined, out success, out Response);
-                if (Response.ToLower().Contains("error") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
+                if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
                     success = false;
 
@@ -607,6 +615,7 @@ namespace DraraRio
             catch (Exception ex)
             {
                 Response = ex.Message;
+                success = false;
             }
             return success;
         }
@@ -640,7 +649,7 @@ namespace DraraRio
                 string url = "";
                 Response = TrusteeAPI.TrusteeProxy.SaveCreditCard(SphereAccount, CreditCardNumber, CCExpiry, userdefined, out success, out Response);
                 CommonClasses.FileLogger.AppendLog("Access", "SaveCreditCard:", "Response:" + Response);
-                if (Response.ToLower().Contains("error") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
+                if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
                     success = false;
                     
@@ -707,6 +716,7 @@ namespace DraraRio
             catch (Exception ex)
             {
                 Response = ex.StackTrace;
+                success = false;
             }
             return success;
         }
@@ -735,7 +745,7 @@ namespace DraraRio
 
                 string url = "";
                 Response = TrusteeAPI.TrusteeProxy.SaveCreditCardSwipe(SphereAccount, CreditCardNumberSwipeDetails, userdefined, out success, out Response);
-                if (Response.ToLower().Contains("error") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
+                if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
                     success = false;
 
@@ -803,6 +813,7 @@ namespace DraraRio
             catch (Exception ex)
             {
                 Response = ex.Message;
+                success = false;
             }
             return success;
         }
@@ -837,7 +848,7 @@ namespace DraraRio
 
                 string url = "";
                 Response = TrusteeAPI.TrusteeProxy.SaveCreditCard(SphereAccount, CreditCardNumber, CCExpiry, userdefined, out success, out Response);
-                if (Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
+                if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
                     success = false;
                     
@@ -939,7 +950,7 @@ namespace DraraRio
 
                 string url = "";
                 Response = TrusteeAPI.TrusteeProxy.SaveCreditCardSwipe(SphereAccount, CreditCardNumberSwipeDetails, userdefined, out success, out Response);
-                if (Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
+                if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
                     success = false;
 
@@ -1029,7 +1040,7 @@ namespace DraraRio
 
                 string url = "";
                 Response = TrusteeAPI.TrusteeProxy.RemoveSaveCreditCard(SphereAccount, BillingID,userdefined, out success, out Response);
-                if (Response.ToLower().Contains("error") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
+                if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
                     success = false;
 
@@ -1076,6 +1087,7 @@ namespace DraraRio
             catch (Exception ex)
             {
                 Response = ex.Message;
+                success = false;
             }
             return success;
         }

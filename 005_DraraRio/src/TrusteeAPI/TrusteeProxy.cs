@@ -199,7 +199,7 @@ namespace TrusteeAPI
                     throw new Exception("Results cannot be null as it is used to store transaction response data.");
                 }
 
-			string token = "";
+			string token = null;
 			XmlDocument xmlDoc = new XmlDocument();
 			xmlDoc.XmlResolver = null;
 			xmlDoc.LoadXml(query);
@@ -208,7 +208,7 @@ namespace TrusteeAPI
 			XmlNodeList nodes = xmlDoc.SelectNodes(xPath);
 			foreach (XmlNode node in nodes)
 			{
-				token = node["token"].InnerText;
+				token = node["token"]?.InnerText;
 			}
 
 			if (token == null)
