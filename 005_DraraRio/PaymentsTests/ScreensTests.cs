@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -577,15 +578,22 @@ namespace PaymentsTests.Screens
         {
             PatientModel P = Patient("P300");
             Assert.True(SphereAPIWrapper.ProcessCardLocal(configurationData.SphereAccount, "", "", P, 30, "4111111111111111", "1230", configurationData.CustID, "DR2", out string transID, out string _));
-            string amount = "4.04";
+            string amount = "4,04";
             Ui.OnDialog = f =>
             {
                 if (f is frmRefund)
                 {
+                    // The first refund is made where the decimal separator is a comma.
+                    CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                    if (amount == "4,04")
+                    {
+                        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                    }
                     Set(f, "txtRefundAmount", amount);
                     Ui.Get<ComboBox>(f, "cboAdjustmentTypes").SelectedIndex = 0;
                     Ui.Click(f, "btnLogin_Click");
-                    if (amount != "4.04")
+                    Thread.CurrentThread.CurrentCulture = culture;
+                    if (amount != "4,04")
                     {
                         f.Close();
                     }
@@ -632,6 +640,28 @@ namespace PaymentsTests.Screens
                 frm.Close();
             });
             Assert.Equal(new[] { "Full refund already processed for this transaction.", "Full refund already processed for this transaction." }, Ui.Messages);
+
+            // In multi-practice mode a patient whose practice is not listed starts with none chosen.
+            bool multi = configurationData.isMultiPracticeMode;
+            P.PracticeID = "9";
+            try
+            {
+                configurationData.isMultiPracticeMode = true;
+                Ui.Call(() =>
+                {
+                    frmRefund frm = new frmRefund(P, "", "025-0000101", 10, 75);
+                    frm.Show();
+                    Ui.Get<ComboBox>(frm, "cboAdjustmentTypes").SelectedIndex = 0;
+                    Set(frm, "txtRefundAmount", "5");
+                    Ui.Click(frm, "btnLogin_Click");
+                    Assert.Equal("Select practice", Ui.Get<ErrorProvider>(frm, "errorProvider1").GetError(Ui.Get<ComboBox>(frm, "cboPracticeList")));
+                    frm.Close();
+                });
+            }
+            finally
+            {
+                configurationData.isMultiPracticeMode = multi;
+            }
         }
 
         [Fact]
@@ -758,6 +788,9 @@ namespace PaymentsTests.Screens
                 Assert.False(items.Contains(card));
                 Assert.Equal(new object[] { "Cash" }, cbo.Items.Cast<ComboBoxItem>().Select(i => i.Value));
                 Assert.Equal(3, updates);
+                Assert.Equal(1, items.Count);
+                items.Clear();
+                Assert.Empty(cbo.Items);
             }
         }
     }

@@ -56,13 +56,15 @@ namespace DraraRio.UserControls
         }
     }
     /// <summary>
-    /// Items live in ItemsBase, which must be set before any member is used.
+    /// Items live in ItemsBase, which must be set before any member is used. The inner list holds
+    /// the same items, so the inherited Count, enumerator, Clear and RemoveAt see them too.
     /// </summary>
     public class ComboCollection<TComboBoxItem> : CollectionBase
     {
         public System.Windows.Forms.ComboBox.ObjectCollection ItemsBase { get; set; }
         /// <summary>
-        /// UpdateItems must be assigned before Add, Insert or Remove. It receives null event args.
+        /// UpdateItems must be assigned before Add, Insert, Remove, Clear or RemoveAt. It receives
+        /// null event args.
         /// </summary>
         public EventHandler UpdateItems;
         public ComboBoxItem this[int index]
@@ -73,12 +75,13 @@ namespace DraraRio.UserControls
                 return (ComboBoxItem)ItemsBase[index];
             }
             // Setting an item does not raise UpdateItems.
-            set { ItemsBase[index] = value; }
+            set { ItemsBase[index] = value; InnerList[index] = value; }
         }
 
         public int Add(ComboBoxItem value)
         {
             var Index = ItemsBase.Add(value);
+            InnerList.Insert(Index, value);
             UpdateItems(this, null);
             return Index;
         }
@@ -91,18 +94,32 @@ namespace DraraRio.UserControls
         public void Insert(int index, ComboBoxItem value)
         {
             ItemsBase.Insert(index, value);
+            InnerList.Insert(index, value);
             UpdateItems(this, null);
         }
 
         public void Remove(ComboBoxItem value)
         {
             ItemsBase.Remove(value);
+            InnerList.Remove(value);
             UpdateItems(this, null);
         }
 
         public bool Contains(ComboBoxItem value)
         {
             return ItemsBase.Contains(value);
+        }
+
+        protected override void OnClearComplete()
+        {
+            ItemsBase.Clear();
+            UpdateItems(this, null);
+        }
+
+        protected override void OnRemoveComplete(int index, object value)
+        {
+            ItemsBase.RemoveAt(index);
+            UpdateItems(this, null);
         }
     }
 }

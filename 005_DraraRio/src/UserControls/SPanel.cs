@@ -15,16 +15,19 @@ namespace DraraRio.UserControls
             Graphics graphics = e.Graphics;
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
             //relative values:
-            GraphicsExtension.FillRoundedRectangle(graphics, new SolidBrush(Color.DimGray), 0, 0, Width, Height, 20);
+            GraphicsExtension.FillRoundedRectangle(graphics, Brushes.DimGray, 0, 0, Width, Height, 20);
 
             SolidBrush bg = new SolidBrush(Color.DimGray);
+            Pen pen = new Pen(ControlPaint.Light(Color.DimGray, 0));
 
             // For a 200x100 panel the inner shape is 186x86 at (12,12), ending at (198,98).
             GraphicsExtension.FillRoundedRectangle(graphics, bg, 12, 12, Width - 14, Height - 14, 10);
-            GraphicsExtension.DrawRoundedRectangle(graphics, new Pen(ControlPaint.Light(Color.DimGray, 0)), 12, 12, Width - 14, Height - 14, 10);
+            GraphicsExtension.DrawRoundedRectangle(graphics, pen, 12, 12, Width - 14, Height - 14, 10);
             // The lower half uses integer division: (100-14)/2 = 43, so it starts at y 55. An odd
             // inner height drops one pixel.
-            GraphicsExtension.FillRoundedRectangle(graphics, new SolidBrush(Color.DimGray), 12, 12 + ((Height - 14) / 2), Width - 14, ((Height - 14) / 2), 10);
+            GraphicsExtension.FillRoundedRectangle(graphics, bg, 12, 12 + ((Height - 14) / 2), Width - 14, ((Height - 14) / 2), 10);
+            bg.Dispose();
+            pen.Dispose();
         }
     }
 
@@ -123,6 +126,7 @@ namespace DraraRio.UserControls
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
             graphics.DrawPath(pen, path);
             graphics.SmoothingMode = oldMode;
+            path.Dispose();
         }
 
         /// <summary>
@@ -143,6 +147,7 @@ namespace DraraRio.UserControls
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
             graphics.FillPath(brush, path);
             graphics.SmoothingMode = oldMode;
+            path.Dispose();
         }
 
         public static void FillRoundedRectangle(this Graphics graphics, Brush brush,

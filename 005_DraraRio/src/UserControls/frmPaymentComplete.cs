@@ -106,6 +106,8 @@ namespace DraraRio.UserControls
             // 250-pixel layout.
             this.Height = 450;
             this.CenterToParent();
+            // The worker hands the transaction ID back, so the label is written on this thread.
+            lblTransID.Text = (string)e.Result;
             if (isPaymentSuccessfull)
             {
                 picResult.Image = Properties.Resources.PaymentSuccessfull;
@@ -213,8 +215,8 @@ namespace DraraRio.UserControls
                         // Swiped and saved-card receipts show a fully masked number because no
                         // typed number is available here.
                         this.ReceiptCCNumber = "xxxx-xxxx-xxxx-xxxx";
-                        // This runs on the worker thread, and it also runs when the charge fails.
-                        lblTransID.Text = transactionID;
+                        // This also runs when the charge fails.
+                        e.Result = transactionID;
                         break;
 
                     case configurationData.PaymentType.CreditCardLocal:
@@ -244,7 +246,7 @@ namespace DraraRio.UserControls
                         // The last four digits are taken from the typed number, so this needs
                         // CCNumber to have at least four characters.
                         this.ReceiptCCNumber = "xxxx-xxxx-xxxx-" + CCNumber.Substring(CCNumber.Length - 4);
-                        lblTransID.Text = transactionID;
+                        e.Result = transactionID;
                         break;
 
                     case configurationData.PaymentType.SavedCard:
@@ -265,7 +267,7 @@ namespace DraraRio.UserControls
                             FailedReason = failReason;
                         }
                         this.ReceiptCCNumber = "xxxx-xxxx-xxxx-xxxx";
-                        lblTransID.Text = transactionID;
+                        e.Result = transactionID;
                         break;
 
                     case configurationData.PaymentType.ACH:
@@ -286,12 +288,14 @@ namespace DraraRio.UserControls
                         }
                         // Bank payments have no card number, so the receipt shows "-".
                         this.ReceiptCCNumber = "-";
-                        lblTransID.Text = transactionID;
+                        e.Result = transactionID;
                         break;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                FailedReason = ex.Message;
+                CommonClasses.FileLogger.AppendLog("Error", System.Reflection.MethodBase.GetCurrentMethod().Name, " Error:" + ex.Message);
             }
         }
 
@@ -320,9 +324,12 @@ namespace DraraRio.UserControls
                     MessageBox.Show("Please enter a payment note.", CommonClasses.configurationData.AppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     this.Close();
                 }
+                frmNote.Dispose();
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, CommonClasses.configurationData.AppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                this.Close();
             }
         }
 
@@ -349,6 +356,7 @@ namespace DraraRio.UserControls
                 {
                     frmMobilePaymentSent frmS = new frmMobilePaymentSent(Amount.ToString("C"));
                     frmS.ShowDialog(this);
+                    frmS.Dispose();
                 }
                 else
                 {
@@ -372,6 +380,7 @@ namespace DraraRio.UserControls
                     // invite form.
                     frmInviteToMobilizer frmM = new frmInviteToMobilizer(P, mobPat);
                     frmM.ShowDialog(this);
+                    frmM.Dispose();
                 }
             }
             // The form always closes once the mobile flow ends, whichever branch ran.
@@ -420,6 +429,7 @@ namespace DraraRio.UserControls
             trans.CCNumber = this.ReceiptCCNumber;
             frmReceipt frmRe = new frmReceipt(trans);
             frmRe.ShowDialog(this);
+            frmRe.Dispose();
         }
 
         private void frmPaymentComplete_Load(object sender, EventArgs e)
@@ -430,12 +440,14 @@ namespace DraraRio.UserControls
         {
             frmFeedbackForm _frmFeedBack = new frmFeedbackForm(rater1.CurrentRating);
             _frmFeedBack.ShowDialog(this);
+            _frmFeedBack.Dispose();
         }
 
         private void lblRateExp_Click(object sender, EventArgs e)
         {
             frmFeedbackForm _frmFeedBack = new frmFeedbackForm(rater1.CurrentRating);
             _frmFeedBack.ShowDialog(this);
+            _frmFeedBack.Dispose();
         }
     }
 }

@@ -159,13 +159,15 @@ namespace DraraRio.UserControls
                     // The RefundDetails row is written only after the payment service reports
                     // success and after the writeback is attempted, whatever its result, so the
                     // running total in btnLogin_Click counts refunds the service accepted even
-                    // when the adjustment was not recorded.
-                    config.ExecuteSQL("insert into RefundDetails(TransID,RefundValue) values('"+lblTransactionID.Text.Replace("'","''")+"',"+RefundAmount.ToString()+");", false);
+                    // when the adjustment was not recorded. GetTableSQL is the configuration
+                    // call that takes parameters; the insert returns no rows.
+                    config.GetTableSQL("insert into RefundDetails(TransID,RefundValue) values(@TransID,@RefundValue)", "@TransID", this.OriginalTransactionID, "@RefundValue", this.RefundAmount);
                 }
             }
             catch (Exception ex)
             {
-                this.isRefundSuccessfull = false;
+                // RefundTransaction catches its own errors, so anything thrown here comes after
+                // the refund went through; only the adjustment is reported as not recorded.
                 this.isWritebackSuccessfull = false;
                 this.Reason = ex.Message;
             }
@@ -199,8 +201,8 @@ namespace DraraRio.UserControls
             }
         }
         /// <summary>
-        /// Only checks that the adjustment type and amount text are non-empty; numeric and range
-        /// checks happen in btnLogin_Click.
+        /// Only checks that the adjustment type and amount text are non-empty and that a practice
+        /// is selected; numeric and range checks happen in btnLogin_Click.
         /// </summary>
         private bool isValidated()
         {
@@ -214,6 +216,11 @@ namespace DraraRio.UserControls
             if (string.IsNullOrEmpty(this.txtRefundAmount.Text))
             {
                 this.errorProvider1.SetError(this.txtRefundAmount, "Enter refund amount");
+                result = false;
+            }
+            if (this.cboPracticeList.SelectedItem == null)
+            {
+                this.errorProvider1.SetError(this.cboPracticeList, "Select practice");
                 result = false;
             }
             return result;
@@ -265,9 +272,8 @@ namespace DraraRio.UserControls
                             {
                             ':'
                             })[1];
-                            // SelectedItem is null when no practice is selected, which happens in
-                            // multi-practice mode when the patient's PracticeID matched none; this
-                            // line then throws before the worker starts.
+                            // isValidated has refused the click when no practice is selected,
+                            // as in multi-practice mode when the patient's PracticeID matched none.
                             this.SelectedPractice = this.cboPracticeList.SelectedItem.ToString().Split(new char[]
                             {
                             ':'

@@ -52,12 +52,12 @@ namespace DraraRio.UserControls
         {
             try
             {
-                // With nothing selected, SelectedItem is null; the empty catch then swallows the
-                // exception and the dialog closes without saving anything.
-                configurationData.PMSUserID = cboProvider.SelectedItem.ToString().Split(':')[0];
-                // Index 1 is the text between the first and second ':', so the name is cut off at
-                // any further colon.
-                configurationData.PMSUserName = cboProvider.SelectedItem.ToString().Split(':')[1];
+                // The combo lists the users in objPMSUserList's order, so the selected index
+                // picks the user; a ':' in an ID or name is kept. With nothing selected, the index
+                // is -1; the empty catch then swallows the exception and the dialog closes without
+                // saving anything.
+                configurationData.PMSUserID = objPMSUserList[cboProvider.SelectedIndex].PMSUserID;
+                configurationData.PMSUserName = objPMSUserList[cboProvider.SelectedIndex].PMSUserName;
                 configurationData objConf = new configurationData();
                 objConf.UpdateConfiguration("PMSUserID", configurationData.PMSUserID);
                 objConf.UpdateConfiguration("PMSUserName", configurationData.PMSUserName);
@@ -75,8 +75,8 @@ namespace DraraRio.UserControls
                 cboProvider.Items.Clear();
                 foreach (PMSUserModel item in objPMSUserList)
                 {
-                    // Each item is "ID:Name"; btnSelect_Click splits on ':' to recover both parts,
-                    // so the two must stay in step.
+                    // Each item is "ID:Name", in the list's order; btnSelect_Click reads the user
+                    // at the selected index.
                     cboProvider.Items.Add(item.PMSUserID + ":" + item.PMSUserName);
                 }
             }

@@ -129,6 +129,7 @@ namespace DraraRio.UserControls
         {
             frmMakePayment objMakepayment = new frmMakePayment(P);
             objMakepayment.ShowDialog(this);
+            objMakepayment.Dispose();
         }
 
         protected override void Dispose(bool disposing)

@@ -10,7 +10,7 @@ namespace DraraRio.UserControls
     {
         public SavedCardModel savedcardmodel = new SavedCardModel();
         string BillingID = "";
-        frmProcessing objprogress = new frmProcessing();
+        frmProcessing objprogress;
         public ucrSavedCard(SavedCardModel _S)
         {
             InitializeComponent();
@@ -94,6 +94,7 @@ namespace DraraRio.UserControls
             // cannot be shown again.
             objprogress = new frmProcessing();
             objprogress.ShowDialog(this.Parent);
+            objprogress.Dispose();
         }
 
         /// <summary>
