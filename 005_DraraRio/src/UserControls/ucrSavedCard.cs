@@ -10,7 +10,7 @@ namespace DraraRio.UserControls
     {
         public SavedCardModel savedcardmodel = new SavedCardModel();
         string BillingID = "";
-        frmProcessing objprogress;
+        frmProcessing objprogress = new frmProcessing();
         public ucrSavedCard(SavedCardModel _S)
         {
             InitializeComponent();
