@@ -94,6 +94,7 @@ namespace DraraRio.UserControls
             // cannot be shown again.
             objprogress = new frmProcessing();
             objprogress.ShowDialog(this.Parent);
+            objprogress.Dispose();
         }
 
         /// <summary>
