@@ -2,10 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using CommonClasses;
+using DraraRio.Utilities;
 using ETLManager;
 using Xunit;
 
@@ -267,6 +272,93 @@ namespace PaymentsTests
             Assert.True(new ETLManagement().PerformAdjustmentWriteback(awb));
             Thread.Sleep(500);
             Assert.Contains("Adjustment amount 12.25 party P200 practice 1", pms.PmsOutput);
+        }
+    }
+
+    /// <summary>
+    /// Calls of the app's utilities against a listener in place of the vendor, which answers a path
+    /// it has a reply for with 200 and that reply, and any other with 201, keeping each request body.
+    /// </summary>
+    public class VendorUtilityTests
+    {
+        private readonly List<string> bodies = new List<string>();
+
+        private HttpListener Listen(Func<string, string> replyFor)
+        {
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:8096/");
+            listener.Start();
+            configurationData.VendorBaseUrl = "http://127.0.0.1:8096";
+            Task.Run(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext ctx = listener.GetContext();
+                    lock (bodies)
+                    {
+                        bodies.Add(new StreamReader(ctx.Request.InputStream).ReadToEnd());
+                    }
+                    string reply = replyFor(ctx.Request.Url.AbsolutePath);
+                    byte[] data = Encoding.UTF8.GetBytes(reply ?? "{}");
+                    ctx.Response.StatusCode = reply == null ? 201 : 200;
+                    ctx.Response.OutputStream.Write(data, 0, data.Length);
+                    ctx.Response.Close();
+                }
+            });
+            return listener;
+        }
+
+        /// <summary>
+        /// Under a culture with a decimal comma, the payment request still carries 12.50 and a copay
+        /// of "25.00" still reads as 25.
+        /// </summary>
+        [Fact]
+        public void VendorAmountsKeepTheDecimalPointUnderACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            string baseUrl = configurationData.VendorBaseUrl;
+            HttpListener listener = Listen(path => path.EndsWith("/patient_copay") ? "[{\"items\":[{\"amount\":\"25.00\"}]}]" : null);
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                QuametecAPIHandler api = new QuametecAPIHandler();
+
+                Assert.True(api.PostPaymentToMobilizer(12.5, "P100", "P100", "DR1", "1", "Copay", "Mary", "Smith", "North", "Dr One"));
+                lock (bodies)
+                {
+                    Assert.Contains(bodies, b => b.Contains("\"transaction_amount\":\"12.50\""));
+                }
+                Assert.Equal(25, api.GetPatientCoPay(new PatientModel { PatID = "P100", GuarID = "P100", PracticeID = "1" }));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                configurationData.VendorBaseUrl = baseUrl;
+                listener.Close();
+            }
+        }
+
+        /// <summary>
+        /// Newtonsoft.Json.dll beside the app has a product version with a commit suffix; a newer
+        /// one on the update server is still found.
+        /// </summary>
+        [Fact]
+        public void UpdateCheckFindsANewerLibraryWhoseProductVersionIsNotANumber()
+        {
+            string baseUrl = configurationData.VendorBaseUrl;
+            HttpListener listener = Listen(path => path == "/updateinfo.json" ? "[{\"BinaryName\":\"Newtonsoft.Json.dll\",\"Version\":\"13.0.4.0\",\"LastModifiedTime\":\"2026-01-01 00:00:00\",\"MD5FileHash\":\"00\"}]" : null);
+            try
+            {
+                List<string> files;
+
+                Assert.True(new LiveUpdateChecker().CheckUpdates(out files));
+                Assert.Equal(new[] { "Newtonsoft.Json.dll" }, files);
+            }
+            finally
+            {
+                configurationData.VendorBaseUrl = baseUrl;
+                listener.Close();
+            }
         }
     }
 }

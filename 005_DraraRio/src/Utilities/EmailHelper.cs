@@ -66,6 +66,8 @@ namespace DraraRio.Utilities
                 _returnValue = false;
                 CommonClasses.FileLogger.AppendLog("error", "Send Email", "Error:" + err.Message);
             }
+            _mailMessage.Dispose();
+            _smtpClient.Dispose();
 
             return _returnValue;
         }

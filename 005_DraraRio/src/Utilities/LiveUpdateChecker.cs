@@ -36,8 +36,10 @@ namespace DraraRio.Utilities
             bool isSuccess = false;
             try
             {
-                WebClient client = new WebClient();
-                client.DownloadFile(new Uri(configurationData.VendorUrl(URL)), FileName);
+                using (WebClient client = new WebClient())
+                {
+                    client.DownloadFile(new Uri(configurationData.VendorUrl(URL)), FileName);
+                }
                 isSuccess = true;
             }
             catch (Exception err)
@@ -75,7 +77,7 @@ namespace DraraRio.Utilities
                     UpdateStatus += "\n" + "Downloading File:" + _ufile.BinaryName;
                     CurrentStatus = "Downloading File " + _CurrentUpdate.ToString() + "/" + FilesToUpdate.Count.ToString();
                     FileLogger.AppendLog("Update", "LiveUpdateChecker:MakeUpdates", "Downloading File:" + _ufile.BinaryName);
-                    ProgressValue = 30 + ((60 / FilesToUpdate.Count) * _CurrentUpdate);
+                    ProgressValue = 30 + (60 * _CurrentUpdate / FilesToUpdate.Count);
                     if (DownloadFile(_TempUpdatesFolder + "\\" + _ufile.BinaryName + ".zip", ServerUpdatePath + _ufile.BinaryName))
                     {
                         FileLogger.AppendLog("Update", "LiveUpdateChecker:MakeUpdates", "Downloaded File:" + _ufile.BinaryName);
@@ -89,6 +91,11 @@ namespace DraraRio.Utilities
                                 {
                                     _zfile.Extract(_TempUpdatesFolder + "\\", ExtractExistingFileAction.OverwriteSilently);
                                 }
+                            }
+                            if (GetMD5FileHash(_TempUpdatesFolder + "\\" + _ufile.BinaryName) != _ufile.MD5FileHash)
+                            {
+                                File.Delete(_TempUpdatesFolder + "\\" + _ufile.BinaryName);
+                                throw new Exception("Hash is not matching for " + _ufile.BinaryName);
                             }
                             UpdateStatus += "\n" + "Unzip File Complete:" + _ufile.BinaryName;
                             File.Delete(_TempUpdatesFolder + "\\" + _ufile.BinaryName + ".zip");
@@ -146,10 +153,16 @@ namespace DraraRio.Utilities
                     }
                     Directory.CreateDirectory(_TempUpdatesFolder);
                 }
-                catch { }
+                catch (Exception err)
+                {
+                    FileLogger.AppendLog("error", "LiveUpdateChecker:CheckUpdates", err.Message);
+                }
                 
 
-                DownloadFile(_TempUpdatesFolder + "\\updateinfo.json", ServerUpdatePath + "updateinfo.json");
+                if (!DownloadFile(_TempUpdatesFolder + "\\updateinfo.json", ServerUpdatePath + "updateinfo.json"))
+                {
+                    return IsUpdateFound;
+                }
                 using (StreamReader file = new StreamReader(_TempUpdatesFolder + "\\updateinfo.json"))
                 {
 
@@ -167,9 +180,9 @@ namespace DraraRio.Utilities
                             DateTime _serverTime = Convert.ToDateTime(_lus.LastModifiedTime);
 
                             TimeSpan _TimeDifference = _serverTime - _localTime;
-                            if (FileVersionInfo.GetVersionInfo(_CurrentFilePath).ProductVersion != null)
+                            Version _ServerFileVersion;
+                            if (Version.TryParse(FileVersionInfo.GetVersionInfo(_CurrentFilePath).ProductVersion, out _ServerFileVersion))
                             {
-                                Version _ServerFileVersion = new Version(FileVersionInfo.GetVersionInfo(_CurrentFilePath).ProductVersion);
                                 Version _LocalFileVersion = new Version(_lus.Version);
 
                                 if (_LocalFileVersion > _ServerFileVersion)

@@ -143,14 +143,14 @@ namespace DraraRio.Utilities
             }
             catch (Exception ex)
             {
-
+                FileLogger.AppendLog("Error", "QuametecAPIHandler.GetPaymentPlanForPatient()", "Error in V2 API Call:" + ex.Message);
             }
             return objPaymentPlanResponse;
         }
 
         /// <summary>
         /// Returns 0 when no copay is found. Only the first item of the first entry is read.
-        /// double.TryParse uses the current culture and leaves 0 when parsing fails.
+        /// double.TryParse uses the invariant culture and leaves 0 when parsing fails.
         /// </summary>
         public double GetPatientCoPay(PatientModel P)
         {
@@ -168,13 +168,13 @@ namespace DraraRio.Utilities
                     List<ApptCoPayList> lADPAuthResponse = JsonConvert.DeserializeObject<List<ApptCoPayList>>(stResponseString);
                     if (lADPAuthResponse != null && lADPAuthResponse.Count > 0 && lADPAuthResponse[0].items != null && lADPAuthResponse[0].items.Count>0)
                     {
-                        double.TryParse(lADPAuthResponse[0].items[0].amount,out ppAmount);
+                        double.TryParse(lADPAuthResponse[0].items[0].amount, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out ppAmount);
                     }
                 }
             }
             catch (Exception ex)
             {
-
+                FileLogger.AppendLog("Error", "QuametecAPIHandler.GetPatientCoPay()", "Error in V2 API Call:" + ex.Message);
             }
             return ppAmount;
         }
@@ -437,8 +437,8 @@ namespace DraraRio.Utilities
 
                 SphereMobilePaymentObject objPostPayment = new SphereMobilePaymentObject();
                 objPostPayment.request_key = APIAuthKey;
-                // "f2" always gives two decimals in the current culture, so 12.5 becomes "12.50".
-                objPostPayment.transaction_amount = Amount.ToString("f2");
+                // "f2" always gives two decimals in the invariant culture, so 12.5 becomes "12.50".
+                objPostPayment.transaction_amount = Amount.ToString("f2", System.Globalization.CultureInfo.InvariantCulture);
                 objPostPayment.patient_id = PatID;
                 objPostPayment.guarantor_id = GuarID;
                 objPostPayment.provider_id = ProvID;
@@ -599,9 +599,9 @@ namespace DraraRio.Utilities
             Request.Headers.Add("x-auth-token", APIAuthKey);
             Request.Headers.Add("cache-control", "no-cache");
             Request.Accept = "application/json";
-            // Encoding.Default is the system ANSI code page. ContentLength must equal this byte
-            // count, not the string length, and must be set before GetRequestStream.
-            byte[] arrByteData = System.Text.Encoding.Default.GetBytes(JsonConvert.SerializeObject(data));
+            // The JSON body is sent as UTF-8. ContentLength must equal this byte count, not the
+            // string length, and must be set before GetRequestStream.
+            byte[] arrByteData = System.Text.Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(data));
             Request.ContentLength = arrByteData.Length;
             Request.ContentType = "application/json";
 
@@ -630,8 +630,12 @@ namespace DraraRio.Utilities
                     HttpWebResponse httpResponse = (HttpWebResponse)ex.Response;
                     StatusCode = httpResponse.StatusCode;
                     responseText = ex.Message;
-                    string stError = new StreamReader(ex.Response.GetResponseStream()).ReadToEnd();
-                    FileLogger.AppendLog("error", "QuametecAPIHandler:PostAPIResponse:", ex.Message + " URL:" + LogUrl(URL) + " Response:" + responseText);
+                    string stError;
+                    using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
+                    {
+                        stError = streamReader.ReadToEnd();
+                    }
+                    FileLogger.AppendLog("error", "QuametecAPIHandler:PostAPIResponse:", ex.Message + " URL:" + LogUrl(URL) + " Response:" + stError);
                 }
                 catch
                 {
