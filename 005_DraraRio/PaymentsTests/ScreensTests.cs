@@ -583,16 +583,9 @@ namespace PaymentsTests.Screens
             {
                 if (f is frmRefund)
                 {
-                    // The first refund is made where the decimal separator is a comma.
-                    CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-                    if (amount == "4,04")
-                    {
-                        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-                    }
                     Set(f, "txtRefundAmount", amount);
                     Ui.Get<ComboBox>(f, "cboAdjustmentTypes").SelectedIndex = 0;
                     Ui.Click(f, "btnLogin_Click");
-                    Thread.CurrentThread.CurrentCulture = culture;
                     if (amount != "4,04")
                     {
                         f.Close();
@@ -605,19 +598,24 @@ namespace PaymentsTests.Screens
                 f.Show();
                 return f;
             });
+            // The refunds are made where the decimal separator is a comma.
+            CultureInfo german = new CultureInfo("de-DE");
             Action refund = () => Ui.Call(() =>
             {
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = german;
                 DataGridView grid = Ui.Get<DataGridView>(frm, "grdTransactions");
                 grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => r.Cells["TransactionID"].Value.ToString() == transID).Cells[0];
                 Ui.Click(frm, "btnRefund_Click");
+                Thread.CurrentThread.CurrentCulture = culture;
             });
             refund();
             Assert.Contains("Refund processed successfully.", Ui.Messages);
             Assert.Contains("party P300", fx.WaitForPms("amount 4.04"));
 
-            amount = "26.00";
+            amount = "26,00";
             refund();
-            Assert.Contains(Ui.Messages, m => m.EndsWith("You can refund only " + 25.96.ToString("C2")));
+            Assert.Contains(Ui.Messages, m => m.EndsWith("You can refund only " + 25.96.ToString("C2", german)));
             Ui.Call(() => frm.Close());
             Assert.False(fx.PmsHas("amount 26.00"));
         }

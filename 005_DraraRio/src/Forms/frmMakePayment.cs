@@ -329,8 +329,8 @@ namespace DraraRio
             }
             DataRowView row = (DataRowView)grdTransactions.CurrentRow.DataBoundItem;
             double TransactionAmount, RefundedAmount;
-            double.TryParse(row["TransactionAmount"].ToString(), out TransactionAmount);
-            double.TryParse(row["RefundAmount"].ToString(), out RefundedAmount);
+            double.TryParse(row["TransactionAmount"].ToString(), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out TransactionAmount);
+            double.TryParse(row["RefundAmount"].ToString(), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out RefundedAmount);
             frmRefund objRefund = new frmRefund(P, row["ProviderID"].ToString(), row["TransactionID"].ToString(), TransactionAmount - RefundedAmount, TransactionAmount);
             objRefund.ShowDialog(this);
             LoadTransactions();

@@ -315,7 +315,7 @@ namespace TrusteeAPI
                       "&aggregators=" + Uri.EscapeDataString("1") +
                       "&aggregator1=" + Uri.EscapeDataString(CommonClasses.configurationData.SphereAggregatorID) +
 		              "&returnurl=" + Uri.EscapeDataString("xml") +
-		              "&amount=" + Uri.EscapeDataString(Amount.ToString("F")) +
+		              "&amount=" + Uri.EscapeDataString(Amount.ToString("F", System.Globalization.CultureInfo.InvariantCulture)) +
 		              "&cc=" + Uri.EscapeDataString(cc) +
 		              "&exp=" + Uri.EscapeDataString(exp);
 
@@ -391,7 +391,7 @@ namespace TrusteeAPI
                       "&aggregators=" + Uri.EscapeDataString("1") +
                       "&aggregator1=" + Uri.EscapeDataString(CommonClasses.configurationData.SphereAggregatorID) +
                       "&returnurl=" + Uri.EscapeDataString("xml") +
-                      "&amount=" + Uri.EscapeDataString(Amount.ToString("F"));
+                      "&amount=" + Uri.EscapeDataString(Amount.ToString("F", System.Globalization.CultureInfo.InvariantCulture));
 
             // Additional params passed in through the IDictionary(e.g. NameValueCollection)
             if (data != null)
@@ -465,7 +465,7 @@ namespace TrusteeAPI
                       "&aggregators=" + Uri.EscapeDataString("1") +
                       "&aggregator1=" + Uri.EscapeDataString(CommonClasses.configurationData.SphereAggregatorID) +
                       "&returnurl=" + Uri.EscapeDataString("xml") +
-                      "&amount=" + Uri.EscapeDataString(Amount.ToString("F")) +
+                      "&amount=" + Uri.EscapeDataString(Amount.ToString("F", System.Globalization.CultureInfo.InvariantCulture)) +
                       "&encryptedtrack=" + Uri.EscapeDataString(cc);
 
             // Additional params passed in through the IDictionary(e.g. NameValueCollection)
@@ -548,7 +548,7 @@ namespace TrusteeAPI
                       "&aggregators=" + Uri.EscapeDataString("1") +
                       "&aggregator1=" + Uri.EscapeDataString(CommonClasses.configurationData.SphereAggregatorID) +
                       "&returnurl=" + Uri.EscapeDataString("xml") +
-                      "&amount=" + Uri.EscapeDataString(Amount.ToString("F"));
+                      "&amount=" + Uri.EscapeDataString(Amount.ToString("F", System.Globalization.CultureInfo.InvariantCulture));
 
             // Additional params passed in through the IDictionary(e.g. NameValueCollection)
             if (data != null)
@@ -698,7 +698,7 @@ namespace TrusteeAPI
                       "&media=ach" +
                       "&routing=" + Uri.EscapeDataString(RoutingNumber) +
                       "&account=" + Uri.EscapeDataString(AccountNumber) +
-                      "&amount=" + Uri.EscapeDataString(Amount.ToString("F"));
+                      "&amount=" + Uri.EscapeDataString(Amount.ToString("F", System.Globalization.CultureInfo.InvariantCulture));
 
             // Additional params passed in through the IDictionary(e.g. NameValueCollection)
             if (data != null)
