@@ -51,6 +51,7 @@ public sealed partial class ConfigDialog : Form, IAccountingCallback
 
     private void btnOpenTransaction_Click(object sender, EventArgs e)
     {
+        DuplexChannelFactory<IAccountingService> factory = null;
         try
         {
             if (!String.IsNullOrWhiteSpace(txtAccountingService.Text.Trim()))
@@ -60,7 +61,8 @@ public sealed partial class ConfigDialog : Form, IAccountingCallback
                     // The form itself is the duplex callback instance, which is why it implements
                     // IAccountingCallback. The service endpoint must also use SecurityMode.None,
                     // or the channel fails.
-                    IAccountingService service = new DuplexChannelFactory<IAccountingService>(this, new NetTcpBinding() { Security = { Mode = SecurityMode.None } }, new EndpointAddress(txtAccountingService.Text.Trim())).CreateChannel();
+                    factory = new DuplexChannelFactory<IAccountingService>(this, new NetTcpBinding() { Security = { Mode = SecurityMode.None } }, new EndpointAddress(txtAccountingService.Text.Trim()));
+                    IAccountingService service = factory.CreateChannel();
 
                     TransactionHeader header = new TransactionHeader();
                     // Non-numeric text throws FormatException and values outside Int32 throw
@@ -68,6 +70,7 @@ public sealed partial class ConfigDialog : Form, IAccountingCallback
                     service.GetTransactionByTranNum(Convert.ToInt32(txtTranNum.Text.Trim()), ref header);
 
                     lblResults.Text = string.Format("Tran Num: {0} Date: {1} Desc: {2}", header.TranNum, header.TranDate, header.Description);
+                    factory.Close();
                 }
                 else
                 {
@@ -82,6 +85,7 @@ public sealed partial class ConfigDialog : Form, IAccountingCallback
         catch (Exception ex)
         {
             // Connection, parsing and service failures all end here with just the message.
+            factory?.Abort();
             MessageBox.Show("Error: " + ex.Message);
         }
     }

@@ -264,9 +264,16 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                                 // Providers and the patient are fetched again for each charge. A
                                 // failed lookup leaves blank names on the detail without stopping
                                 // the spread.
-                                this.GetProviderById(ref this.prov_service, collectionsGoTo, ref collectionsProvider);
-                                this.GetProviderById(ref this.prov_service, epr.Prov, ref detailProvider);
-                                this.GetPatientById(ref this.patientService, epr.PatId, ref patient);
+                                try
+                                {
+                                    this.GetProviderById(ref this.prov_service, collectionsGoTo, ref collectionsProvider);
+                                    this.GetProviderById(ref this.prov_service, epr.Prov, ref detailProvider);
+                                    this.GetPatientById(ref this.patientService, epr.PatId, ref patient);
+                                }
+                                catch (Exception lookupException)
+                                {
+                                    LogWriter.WriteError(ResourceStrings.eg(1417934815), lookupException.Message);
+                                }
                                 TransactionDetail transactionDetail = new TransactionDetail
                                 {
                                     TranNum = -1,

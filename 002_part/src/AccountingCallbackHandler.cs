@@ -46,9 +46,9 @@ internal sealed class AccountingCallbackHandler : IAccountingCallback
             text = GetServiceAvailable(eSEncryptedConfigurationData, settings.Binding, text2, settings.Port);
             if (text.ToLower() == "true")
             {
-                // Saves the config binding and port even though the probe used the saved ones;
-                // they differ only when a saved value is set.
-                SaveSettings(eSEncryptedConfigurationData.Binding, text2, eSEncryptedConfigurationData.PrimaryPort);
+                // Saves the binding and port the probe used; a blank one still falls back to the
+                // config value when read.
+                SaveSettings(settings.Binding, text2, settings.Port);
                 return true;
             }
         }

@@ -18,65 +18,75 @@ public sealed class AppointmentSyncClient : IAppointmentDataCallback
     /// <param name="apt">The apt.</param>
     public string SyncAppointment(Appointment apt)
     {
-        this.m_appointmentDataService = new System.ServiceModel.DuplexChannelFactory<IAppointmentDataService>(this, new System.ServiceModel.NetTcpBinding { Security = { Mode = System.ServiceModel.SecurityMode.None } }, new System.ServiceModel.EndpointAddress(string.Format(Constants.APPOINTMENT_DATA_SERVICE_ADDRESS, ServerConfig.ServerName, ServerConfig.ServerPort))).CreateChannel();
-        this.m_currentAppoint = new AppointmentData();
-        if (apt.CommandName?.ToLower() == Constants.WRITEBACK_COMMMAND_B)
+        var factory = new System.ServiceModel.DuplexChannelFactory<IAppointmentDataService>(this, new System.ServiceModel.NetTcpBinding { Security = { Mode = System.ServiceModel.SecurityMode.None } }, new System.ServiceModel.EndpointAddress(string.Format(Constants.APPOINTMENT_DATA_SERVICE_ADDRESS, ServerConfig.ServerName, ServerConfig.ServerPort)));
+        try
         {
-            this.m_appointmentDataService.Subscribe(AppointmentDataSubscriptions.UpdatedItem, DateTime.MinValue, DateTime.MaxValue, Convert.ToInt32(apt.SrNo), null, null);
-            this.m_appointmentDataService.GetAppointmentById(Convert.ToInt32(apt.SrNo), ref this.m_currentAppoint, null, null);
-            foreach (var status in Enum.GetValues(typeof(ConfirmationStatus)).Cast<ConfirmationStatus>().Where(x => x >= ConfirmationStatus.CaseAccepted))
+            this.m_appointmentDataService = factory.CreateChannel();
+            this.m_currentAppoint = new AppointmentData();
+            if (apt.CommandName?.ToLower() == Constants.WRITEBACK_COMMMAND_B)
             {
+                this.m_appointmentDataService.Subscribe(AppointmentDataSubscriptions.UpdatedItem, DateTime.MinValue, DateTime.MaxValue, Convert.ToInt32(apt.SrNo), null, null);
+                this.m_appointmentDataService.GetAppointmentById(Convert.ToInt32(apt.SrNo), ref this.m_currentAppoint, null, null);
+                foreach (var status in Enum.GetValues(typeof(ConfirmationStatus)).Cast<ConfirmationStatus>().Where(x => x >= ConfirmationStatus.CaseAccepted))
+                {
+                    if (this.m_currentAppoint != null)
+                    {
+                        this.m_currentAppoint.ConfirmationStatus = status;
+                    }
+                    break;
+                }
                 if (this.m_currentAppoint != null)
                 {
-                    this.m_currentAppoint.ConfirmationStatus = status;
+                    this.m_appointmentDataService.UpdateAppointment(ref this.m_currentAppoint, string.Empty, string.Empty, string.Empty, 1, string.Empty, null, null, null);
                 }
-                break;
+                this.m_appointmentDataService.Unsubscribe(AppointmentDataSubscriptions.UpdatedItem);
             }
-            if (this.m_currentAppoint != null)
+            else if (apt.CommandName?.ToLower() == Constants.WRITEBACK_COMMMAND_C)
             {
-                this.m_appointmentDataService.UpdateAppointment(ref this.m_currentAppoint, string.Empty, string.Empty, string.Empty, 1, string.Empty, null, null, null);
+                int appontmentLength = 30;
+                DateTime apptDateTime = DateTime.Now;
+                int practicleId = 1;
+                if (!string.IsNullOrWhiteSpace(apt.PracticeId) && Convert.ToInt32(apt.PracticeId) > 0)
+                {
+                    practicleId = Convert.ToInt32(apt.PracticeId);
+                }
+
+                if (!string.IsNullOrWhiteSpace(apt.ApptLength) && Convert.ToInt32(apt.ApptLength) > 0)
+                {
+                    appontmentLength = Convert.ToInt32(apt.ApptLength);
+                }
+
+                DateTime? endTime = null;
+                if (!string.IsNullOrWhiteSpace(apt.ApptDate))
+                {
+                    apptDateTime = Convert.ToDateTime(string.Format("{0} {1}", apt.ApptDate, apt.ApptTime));
+                    endTime = apptDateTime.AddMinutes(appontmentLength);
+                }
+
+                this.m_currentAppoint.StartTime = apptDateTime;
+                this.m_currentAppoint.EndTime = endTime;
+                this.m_currentAppoint.PatientId = apt.PatId;
+                this.m_currentAppoint.AppointmentNotes = apt.ApptDesc;
+                this.m_currentAppoint.DateAppointed = DateTime.Now;
+                if (!string.IsNullOrWhiteSpace(apt.Provider))
+                {
+                    this.m_currentAppoint.ScheduledBy = apt.Provider;
+                    this.m_currentAppoint.ModifiedBy = apt.Provider;
+                }
+                this.m_currentAppoint.LocationId = apt.LocationId;
+                this.m_currentAppoint.ConfirmationStatus = ConfirmationStatus.Missing;
+                this.m_currentAppoint.AppointmentTypeId = apt.ApptTypeId;
+
+                this.m_appointmentDataService.Subscribe(AppointmentDataSubscriptions.CreatedItem, DateTime.MinValue, DateTime.MaxValue, -1, null, null);
+                this.m_appointmentDataService.CreateAppointment(ref this.m_currentAppoint, string.Empty, string.Empty, Environment.MachineName, practicleId, apt.Provider);
+                this.m_appointmentDataService.Unsubscribe(AppointmentDataSubscriptions.CreatedItem);
             }
-            this.m_appointmentDataService.Unsubscribe(AppointmentDataSubscriptions.UpdatedItem);
+            factory.Close();
         }
-        else if (apt.CommandName?.ToLower() == Constants.WRITEBACK_COMMMAND_C)
+        catch
         {
-            int appontmentLength = 30;
-            DateTime apptDateTime = DateTime.Now;
-            int practicleId = 1;
-            if (!string.IsNullOrWhiteSpace(apt.PracticeId) && Convert.ToInt32(apt.PracticeId) > 0)
-            {
-                practicleId = Convert.ToInt32(apt.PracticeId);
-            }
-
-            if (!string.IsNullOrWhiteSpace(apt.ApptLength) && Convert.ToInt32(apt.ApptLength) > 0)
-            {
-                appontmentLength = Convert.ToInt32(apt.ApptLength);
-            }
-
-            DateTime? endTime = null;
-            if (!string.IsNullOrWhiteSpace(apt.ApptDate))
-            {
-                apptDateTime = Convert.ToDateTime(string.Format("{0} {1}", apt.ApptDate, apt.ApptTime));
-                endTime = apptDateTime.AddMinutes(appontmentLength);
-            }
-
-            this.m_currentAppoint.StartTime = apptDateTime;
-            this.m_currentAppoint.EndTime = endTime;
-            this.m_currentAppoint.PatientId = apt.PatId;
-            this.m_currentAppoint.AppointmentNotes = apt.ApptDesc;
-            this.m_currentAppoint.DateAppointed = DateTime.Now;
-            if (!string.IsNullOrWhiteSpace(apt.Provider))
-            {
-                this.m_currentAppoint.ScheduledBy = apt.Provider;
-                this.m_currentAppoint.ModifiedBy = apt.Provider;
-            }
-            this.m_currentAppoint.LocationId = apt.LocationId;
-            this.m_currentAppoint.ConfirmationStatus = ConfirmationStatus.Missing;
-            this.m_currentAppoint.AppointmentTypeId = apt.ApptTypeId;
-
-            this.m_appointmentDataService.Subscribe(AppointmentDataSubscriptions.CreatedItem, DateTime.MinValue, DateTime.MaxValue, -1, null, null);
-            this.m_appointmentDataService.CreateAppointment(ref this.m_currentAppoint, string.Empty, string.Empty, Environment.MachineName, practicleId, apt.Provider);
-            this.m_appointmentDataService.Unsubscribe(AppointmentDataSubscriptions.CreatedItem);
+            factory.Abort();
+            throw;
         }
 
         return "SUCCESS";

@@ -62,8 +62,9 @@ public sealed class ServerConfig
                     }
                     
                 }
-                catch(Exception)
+                catch(Exception ex)
                 {
+                    LogWriter.WriteError("Reading or saving the service settings failed:", ex.Message);
                 }
                 
                 // Runs for every command, recognised or not, including the service test window.

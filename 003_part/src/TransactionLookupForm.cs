@@ -36,6 +36,7 @@ public sealed class TransactionLookupForm : Form, IAccountingCallback
     /// </summary>
     private void txtServiceTest_Click(object sender, EventArgs e)
     {
+        DuplexChannelFactory<IAccountingService> factory = null;
         try
         {
             if (!string.IsNullOrWhiteSpace(textBox_Url.Text.Trim()))
@@ -44,12 +45,14 @@ public sealed class TransactionLookupForm : Form, IAccountingCallback
                 {
                     // The form is the callback instance, hence IAccountingCallback. Security mode
                     // None must match the service binding or the connection fails.
-                    IAccountingService service = new DuplexChannelFactory<IAccountingService>(this, new NetTcpBinding() { Security = { Mode = SecurityMode.None } }, new EndpointAddress(textBox_Url.Text.Trim())).CreateChannel();
+                    factory = new DuplexChannelFactory<IAccountingService>(this, new NetTcpBinding() { Security = { Mode = SecurityMode.None } }, new EndpointAddress(textBox_Url.Text.Trim()));
+                    IAccountingService service = factory.CreateChannel();
 
                     TransactionHeader transactiondata = new TransactionHeader();
                     service.GetTransactionByTranNum(Convert.ToInt32(txtTranNum.Text.Trim()), ref transactiondata);
 
                     lbl_result.Text = string.Format("TransactionNum :{0}\r\nDate :{1}\r\nDescription :{2}", transactiondata.TranNum, transactiondata.TranDate, transactiondata.Description);
+                    factory.Close();
                 }
                 else
                 {
@@ -63,6 +66,7 @@ public sealed class TransactionLookupForm : Form, IAccountingCallback
         }
         catch (Exception ex)
         {
+            factory?.Abort();
             MessageBox.Show("Error in service test: " + ex.Message);
         }
     }

@@ -221,22 +221,27 @@ internal sealed class WritebackCallbackHandler : IAccountingCallback, IProviderC
                                 }
 
                                 // Eaglesoft expects to see a negative amount if performing a PAYMENT to the patient.
-                                var transactionHeader1 = new TransactionHeader();
-                                var pat1 = new Patterson.Services.PatientService.Patient();
-                                _accountingService.GetTransactionByTranNum(transaction2.TranNum, ref transactionHeader1);
-
                                 if (portion > 0)
                                 {
                                     portion = portion * -1;
                                 }
 
+                                var transactionHeader1 = new TransactionHeader();
+                                var pat1 = new Patterson.Services.PatientService.Patient();
                                 var provider = new Provider();
-                                _providerService.GetProviderById(collectionsGoTo, ref provider);
-
                                 var provider2 = new Provider();
-                                _providerService.GetProviderById(info.Prov, ref provider2);
-
-                                _patientService.GetPatientById(info.PatId, ref pat1);
+                                try
+                                {
+                                    _accountingService.GetTransactionByTranNum(transaction2.TranNum, ref transactionHeader1);
+                                    _providerService.GetProviderById(collectionsGoTo, ref provider);
+                                    _providerService.GetProviderById(info.Prov, ref provider2);
+                                    _patientService.GetPatientById(info.PatId, ref pat1);
+                                }
+                                catch (Exception lookupException)
+                                {
+                                    // A failed lookup leaves blank names; the detail is still added, so the details cover the whole amount.
+                                    LogWriter.WriteError(string.Format(ResourceStrings.GetString(-879523525), ++errorNum), lookupException.Message);
+                                }
 
                                 transactionDetail = new TransactionDetail
                                 {
@@ -415,7 +420,7 @@ internal sealed class WritebackCallbackHandler : IAccountingCallback, IProviderC
 
                 // Build command output. The following line is read by the calling writeback application.
                 LogWriter.WriteLog("@@Point1@@");  //Denotes completion.
-                return $"{"Transaction(s) created: Tran# "}{transactionHeader?.TranNum}";
+                return transactionHeader.TranNum > 0 ? $"{"Transaction(s) created: Tran# "}{transactionHeader?.TranNum}" : $"Failed to create transaction for patient {info.PatId}";
             }
 
             #endregion

@@ -82,6 +82,7 @@ namespace WritebackTests
                 ((Button)form.Controls.Find("btnOpenTransaction", true)[0]).PerformClick();
                 Assert.StartsWith("Tran Num: 501 Date: ", form.Controls.Find("lblResults", true)[0].Text);
                 Assert.EndsWith("Desc: Periodic oral evaluation", form.Controls.Find("lblResults", true)[0].Text);
+                Assert.Equal(0, PmsStandIn.Connections(3020));
             });
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.NetworkInformation;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -66,6 +67,33 @@ namespace WritebackTests
         }
 
         /// <summary>
+        /// Runs an entry's Main in this process and gives what it printed.
+        /// </summary>
+        public static string RunHere(string entry, params string[] args)
+        {
+            TextWriter console = Console.Out;
+            StringWriter output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                Main(entry).Invoke(null, new object[] { args });
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString().Trim();
+        }
+
+        /// <summary>
+        /// Counts this machine's open connections to a port of the stand-in.
+        /// </summary>
+        public static int Connections(int port)
+        {
+            return IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections().Count(c => c.RemoteEndPoint.Port == port && c.State == TcpState.Established);
+        }
+
+        /// <summary>
         /// Waits for a line the stand-in printed.
         /// </summary>
         public string Printed(Func<string, bool> match)
@@ -81,7 +109,7 @@ namespace WritebackTests
         /// </summary>
         public static void WithDialog(string entry, string command, Action<Form> act)
         {
-            MethodInfo main = Assembly.LoadFrom(Path.Combine(Folder(entry), entry + ".exe")).GetType(entry).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+            MethodInfo main = Main(entry);
             Thread ui = new Thread(() => main.Invoke(null, new object[] { new[] { command } }));
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
@@ -102,6 +130,11 @@ namespace WritebackTests
         {
             server.Kill();
             server.WaitForExit(5000);
+        }
+
+        private static MethodInfo Main(string entry)
+        {
+            return Assembly.LoadFrom(Path.Combine(Folder(entry), entry + ".exe")).GetType(entry).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
         }
 
         private static Process Mono(string exe, params string[] args)

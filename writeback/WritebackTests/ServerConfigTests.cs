@@ -32,8 +32,9 @@ namespace WritebackTests
             Assert.Equal("SUCCESS", Run("appointmentdata", "CommandName=change", "PatId=P100", "Provider=DR1", "ApptDate=2026-12-23", "ApptTime=11:30", "ApptLength=30", "ApptDesc=Crown seat", "LocationId=1", "ApptTypeId=3", "PracticeId=1"));
             pms.Printed(l => l.StartsWith("created appointment") && l.EndsWith("patient P100 start 2026-12-23 11:30 status Missing"));
 
-            Assert.Equal("SUCCESS", Run("appointmentdata", "CommandName=delete", "SrNo=7002"));
+            Assert.Equal("SUCCESS", PmsStandIn.RunHere("ServerConfig", "appointmentdata", "CommandName=delete", "SrNo=7002"));
             pms.Printed(l => l == "updated appointment 7002 patient P200 status CaseAccepted");
+            Assert.Equal(0, PmsStandIn.Connections(3020));
         }
 
         [Fact]
@@ -46,6 +47,7 @@ namespace WritebackTests
                 ((Button)form.Controls.Find("btnServiceTest", true)[0]).PerformClick();
                 Assert.StartsWith("TransactionNum :503\r\nDate :", form.Controls.Find("lbl_result", true)[0].Text);
                 Assert.EndsWith("\r\nDescription :Scaling and root planing", form.Controls.Find("lbl_result", true)[0].Text);
+                Assert.Equal(0, PmsStandIn.Connections(990));
             });
         }
 
@@ -54,6 +56,7 @@ namespace WritebackTests
         [InlineData("SUCCESS", "paymentdata")]
         [InlineData("Incorrect Input", "nosuchcommand")]
         [InlineData("Incorrect Input")]
+        [InlineData("Failed to create transaction for patient P999", "proclog", "CommandName=-879523785", "PatId=P999", "GuarId=P999", "Prov=DR1", "PaytypeId=3", "Amount=10.00", "ProcDate=2026-12-13")]
         [InlineData("Missing required field: Prov", "proclog", "CommandName=-879523785", "PatId=P100", "GuarId=P100", "Amount=5", "ProcDate=2026-12-13")]
         public void OtherCommandsAndBadInput(string expected, params string[] args)
         {

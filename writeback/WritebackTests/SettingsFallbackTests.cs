@@ -22,7 +22,7 @@ namespace WritebackTests
         [InlineData("3020", Section + ";Binding=net.tcp;Host=127.0.0.1;Port=3020", true, Section + ";Binding=net.tcp;Host=127.0.0.1;Port=3020")]
         [InlineData("3020", Section + ";Binding=net.tcp;Host=localhost;Port=1", true, Section + ";Binding=net.tcp;Host=localhost;Port=3020")]
         [InlineData("3020", "", true, Section + ";Binding=net.tcp;Host=localhost;Port=3020")]
-        [InlineData("1", Section + ";Binding=net.tcp;Host=127.0.0.2;Port=3020", true, Section + ";Binding=net.tcp;Host=127.0.0.1;Port=1")]
+        [InlineData("1", Section + ";Binding=net.tcp;Host=127.0.0.2;Port=3020", true, Section + ";Binding=net.tcp;Host=127.0.0.1;Port=3020")]
         [InlineData("1", "", false, "")]
         public void FirstEndpointThatAnswersWinsAndAFallbackIsSaved(string primaryPort, string saved, bool applied, string savedAfter)
         {
