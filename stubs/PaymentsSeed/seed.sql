@@ -2,7 +2,7 @@
 -- tables (practices, providers, adjustment and payment types, PMS users, guarantors, patients with
 -- today's appointments, matching the PMS stand-in's data) and the configuration values that point
 -- the app at this machine's stand-ins. Load it with:
---   sqlite3 005_DraraRio/src/bin/Debug/net48/QuametecPayments.db < stubs/PaymentsSeed/seed.sql
+--   sqlite3 DraraRio/bin/Debug/net48/QuametecPayments.db < stubs/PaymentsSeed/seed.sql
 -- The tables are the ones configurationData.CheckAppTables creates.
 create table if not exists Configuration(Key text primary key, Value text);
 create table if not exists RefundDetails(TransID text, RefundValue real);
@@ -19,7 +19,7 @@ create table if not exists Appointment(ApptID integer primary key, PatID text, P
 -- whose relative path is taken from the program's folder.
 insert or replace into Configuration(Key, Value) values
     ('VendorBaseUrl', 'http://127.0.0.1:8085'),
-    ('WritebackUtilityPath', '../../../../../writeback/CommandLineRunner/bin/Debug/net48/CommandLineRunner.exe'),
+    ('WritebackUtilityPath', '../../../../writeback/CommandLineRunner/bin/Debug/net48/CommandLineRunner.exe'),
     ('QuametecControllerID', '100200'),
     ('QuametecControllerPW', 'ctrlpass-100200'),
     ('SphereAccount', '100201'),

@@ -24,7 +24,7 @@ namespace PaymentsTests
     /// </summary>
     public static class TestDatabase
     {
-        public static string RepoRoot = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
+        public static string RepoRoot = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
 
         public static configurationData Create()
         {
