@@ -4,7 +4,7 @@ using Eaglesoft.Writeback.Util;
 /// <summary>
 /// Provides the description for an external writeback command.
 /// </summary>
-public sealed class ExternalCommandHandler2
+public sealed partial class ExternalCommandHandler
 {
     /// <summary>
     /// Gets the command description.

@@ -108,7 +108,7 @@ public sealed class ServerConfig
 
                         break;
                     case "patientdata":
-                        output = new ExternalCommandHandler2().GetCommandDescription(null);
+                        output = new ExternalCommandHandler().GetCommandDescription(null);
                         break;
 
                     case "paymentdata":
