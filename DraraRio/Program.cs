@@ -22,7 +22,7 @@ namespace DraraRio {
 		/// </summary>
 		[STAThread]
 		static void Main() {
-			bool State = true;
+			bool isFirstInstance = true;
 			Application.SetCompatibleTextRenderingDefault(false);
             try {
                 // FileShare.None makes a second copy fail to open the same file, which marks it as
@@ -31,10 +31,10 @@ namespace DraraRio {
                 fs = new FileStream(Application.StartupPath + "\\QuametecPayMutex.txt", FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);  
                 fs.Lock(0, 1);
             } catch(Exception) {
-                State = false;
+                isFirstInstance = false;
             }
             
-            if(State == true) {
+            if(isFirstInstance == true) {
                 try {
                     // Or-assignment adds TLS 1.0, 1.1 and 1.2 without dropping protocols already
                     // enabled.
