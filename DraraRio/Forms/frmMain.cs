@@ -73,9 +73,7 @@ namespace DraraRio
 
         private void bwCheckUpdates_DoWork(object sender, DoWorkEventArgs e)
         {
-            List<string> _FilesToUpdate;
-            isUpdateFound = objUpdateChecker.CheckUpdates(out _FilesToUpdate);
-            FilesToUpdate = _FilesToUpdate;
+            isUpdateFound = objUpdateChecker.CheckUpdates(out FilesToUpdate);
         }
 
         private void bwCheckUpdates_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
