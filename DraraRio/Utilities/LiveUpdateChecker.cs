@@ -180,12 +180,12 @@ namespace DraraRio.Utilities
                             DateTime _serverTime = Convert.ToDateTime(_lus.LastModifiedTime);
 
                             TimeSpan _TimeDifference = _serverTime - _localTime;
-                            Version _ServerFileVersion;
-                            if (Version.TryParse(FileVersionInfo.GetVersionInfo(_CurrentFilePath).ProductVersion, out _ServerFileVersion))
+                            Version _LocalFileVersion;
+                            if (Version.TryParse(FileVersionInfo.GetVersionInfo(_CurrentFilePath).ProductVersion, out _LocalFileVersion))
                             {
-                                Version _LocalFileVersion = new Version(_lus.Version);
+                                Version _ServerFileVersion = new Version(_lus.Version);
 
-                                if (_LocalFileVersion > _ServerFileVersion)
+                                if (_ServerFileVersion > _LocalFileVersion)
                                 {
                                     isFileChanged = true;
                                     sReason = "File Version is not matching for " + _lus.BinaryName + " CurrentVersion:" + FileVersionInfo.GetVersionInfo(_CurrentFilePath).FileVersion + " UpdatedVersion:" + _lus.Version;
