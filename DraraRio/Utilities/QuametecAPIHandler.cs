@@ -57,23 +57,23 @@ namespace DraraRio.Utilities
                 {
 
                     //Log in to mobilizer and get account ID
-                    string stResponseStringVersion3;
+                    string stResponseString;
                     // A failed mobilizer sign-in returns false and the V2 sign-in below still
                     // runs. MobilizerAccountID then keeps its previous value, which is empty until
                     // one sign-in succeeds.
                     SignIn(configurationData.UserEmail, configurationData.UserPass);
                     
                     //Log in to API:
-                    stResponseStringVersion3 = GetAPIResponse(APIURL + "start?app_id=" + this.appid + "&app_key=" + this.appkey + "&office_id=" + configurationData.MasterCustomerID + "&secret_key=" + configurationData.SecreteKey, out _StatusCode);
+                    stResponseString = GetAPIResponse(APIURL + "start?app_id=" + this.appid + "&app_key=" + this.appkey + "&office_id=" + configurationData.MasterCustomerID + "&secret_key=" + configurationData.SecreteKey, out _StatusCode);
                     if (_StatusCode == HttpStatusCode.OK)
                     {
                         // Only the first item is read. An empty list throws, is caught below, and
                         // leaves the old key and expiry in place.
-                        List<V2AuthResponseItem> lADPAuthResponse = JsonConvert.DeserializeObject<List<V2AuthResponseItem>>(stResponseStringVersion3);
-                        APIAuthKey = lADPAuthResponse[0].request_key;
+                        List<V2AuthResponseItem> lsAuthResponse = JsonConvert.DeserializeObject<List<V2AuthResponseItem>>(stResponseString);
+                        APIAuthKey = lsAuthResponse[0].request_key;
                         // expires_in is in seconds. For example "3600" makes the key valid until
                         // one hour from now.
-                        APIKeyTillAuthdate = DateTime.Now.AddSeconds(Convert.ToInt32(lADPAuthResponse[0].expires_in));
+                        APIKeyTillAuthdate = DateTime.Now.AddSeconds(Convert.ToInt32(lsAuthResponse[0].expires_in));
                     }
                 }
 
@@ -134,10 +134,10 @@ namespace DraraRio.Utilities
                 string stResponseString = GetAPIResponse(APIURL + "worldpay/scheduled_tasks?request_key=" + APIAuthKey + "&practice_id=" + PracID + "&patient_id=" + P.PatID + "&guarantor_id=" + P.GuarID, out _StatusCode);
                 if (_StatusCode == HttpStatusCode.OK)
                 {
-                    List<PaymentPlanV2Item> lADPAuthResponse = JsonConvert.DeserializeObject<List<PaymentPlanV2Item>>(stResponseString);
-                    if (lADPAuthResponse.Count > 0)
+                    List<PaymentPlanV2Item> lsPaymentPlans = JsonConvert.DeserializeObject<List<PaymentPlanV2Item>>(stResponseString);
+                    if (lsPaymentPlans.Count > 0)
                     {
-                        objPaymentPlanResponse = lADPAuthResponse[0];
+                        objPaymentPlanResponse = lsPaymentPlans[0];
                     }
                 }
             }
@@ -165,10 +165,10 @@ namespace DraraRio.Utilities
                 string stResponseString = GetAPIResponse(APIURL + "worldpay/patient_copay?request_key=" + APIAuthKey + "&patient_id=" + P.PatID + "&practice_id=" + PracID + "&date=" + DateTime.Now.Date.ToString("yyyy-MM-dd"), out _StatusCode);
                 if (_StatusCode == HttpStatusCode.OK)
                 {
-                    List<ApptCoPayList> lADPAuthResponse = JsonConvert.DeserializeObject<List<ApptCoPayList>>(stResponseString);
-                    if (lADPAuthResponse != null && lADPAuthResponse.Count > 0 && lADPAuthResponse[0].items != null && lADPAuthResponse[0].items.Count>0)
+                    List<ApptCoPayList> lsCoPays = JsonConvert.DeserializeObject<List<ApptCoPayList>>(stResponseString);
+                    if (lsCoPays != null && lsCoPays.Count > 0 && lsCoPays[0].items != null && lsCoPays[0].items.Count>0)
                     {
-                        double.TryParse(lADPAuthResponse[0].items[0].amount, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out ppAmount);
+                        double.TryParse(lsCoPays[0].items[0].amount, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out ppAmount);
                     }
                 }
             }
@@ -207,7 +207,6 @@ namespace DraraRio.Utilities
             Reason = "";
             HttpStatusCode _StatusCode = HttpStatusCode.OK;
             PPobject.request_key = APIAuthKey;
-            string _Request = JsonConvert.SerializeObject(PPobject);
             return PostAPIResponse(APIURL + "worldpay/credit_card_sale", PPobject, out _StatusCode,out Reason);
         }
 
