@@ -73,7 +73,7 @@ namespace DraraRio.UserControls
             panelReceipt.Visible = false;
             // The paint handler counts animation frames so the result picture can stop after one
             // pass.
-            picResult.Paint += new PaintEventHandler(this.picResult_patient);
+            picResult.Paint += new PaintEventHandler(this.picResult_Paint);
             System.ComponentModel.BackgroundWorker bwPayment = new System.ComponentModel.BackgroundWorker();
 
             // In Mobile mode the note dialog opens inside the constructor, before this form is
@@ -204,8 +204,8 @@ namespace DraraRio.UserControls
                             //Save Card
                             if (isSaveCard)
                             {
-                                string message, cardNumber;
-                                isCardSaved = SphereAPIWrapper.SaveCreditCardWithSwipe(configurationData.SphereAccount, "", "", P, CCNumber, configurationData.CustID, P.FirstName + " " + P.LastName, P.Zip, out message, out cardNumber);
+                                string saveTransactionID, saveResponse;
+                                isCardSaved = SphereAPIWrapper.SaveCreditCardWithSwipe(configurationData.SphereAccount, "", "", P, CCNumber, configurationData.CustID, P.FirstName + " " + P.LastName, P.Zip, out saveTransactionID, out saveResponse);
                             }
                         }
                         else
@@ -234,8 +234,8 @@ namespace DraraRio.UserControls
                             //Save Card
                             if (isSaveCard)
                             {
-                                string message, cardNumber;
-                                isCardSaved = SphereAPIWrapper.SaveCreditCard(configurationData.SphereAccount, "", "", P, CCNumber, Expiray, configurationData.CustID, P.FirstName + " " + P.LastName, P.Zip, "", "", "", out message, out cardNumber);
+                                string saveTransactionID, saveResponse;
+                                isCardSaved = SphereAPIWrapper.SaveCreditCard(configurationData.SphereAccount, "", "", P, CCNumber, Expiray, configurationData.CustID, P.FirstName + " " + P.LastName, P.Zip, "", "", "", out saveTransactionID, out saveResponse);
                             }
                         }
                         else
@@ -394,7 +394,7 @@ namespace DraraRio.UserControls
             CheckifMobilizerAccount = objQuametecAPI.CheckIfMobilizerAccount(P.PatID, configurationData.CustID, out mobPat);
         }
 
-        private void picResult_patient(object sender, PaintEventArgs e)
+        private void picResult_Paint(object sender, PaintEventArgs e)
         {
             // Frames are counted only after processing ends, which is when numberOfFrames has been
             // set. While the payment is processing, the animation runs with no limit.
