@@ -420,7 +420,7 @@ namespace PaymentsTests.Screens
                     f.Close();
                 }
             };
-            Ui.Call(() => Ui.Click(pc, "btnLogin_Click"));
+            Ui.Call(() => Ui.Click(pc, "btnViewReceipt_Click"));
             Assert.Equal("Mary Smith", receipt["lblPatientName"]);
             Assert.Equal(Ui.Get<Label>(pc, "lblTransID").Text, receipt["lblTransactionID"]);
             Assert.Equal("CreditCardSwipe", receipt["lblTransactionType"]);
@@ -716,7 +716,7 @@ namespace PaymentsTests.Screens
                 }, out frmMakePayment frm, out IAsyncResult pay);
                 Assert.True(pc.isPaymentSuccessfull);
                 Assert.Equal("Unable to add transaction in " + configurationData.PMSName, Ui.Get<Label>(pc, "labelPMSWriteback").Text);
-                Assert.False(Ui.Call(() => Ui.Get<Button>(pc, "btnLogin").Visible));
+                Assert.False(Ui.Call(() => Ui.Get<Button>(pc, "btnViewReceipt").Visible));
                 Ui.WaitFor(() => Ui.Messages.Any(m => m.StartsWith("Unable to add payment in ")));
                 Finish(pc, frm, pay);
             }

@@ -19,7 +19,7 @@ namespace DraraRio.UserControls
             this.lblPaymentStatus = new System.Windows.Forms.Label();
             this.lblTransIDHead = new System.Windows.Forms.Label();
             this.lblTransID = new System.Windows.Forms.Label();
-            this.btnLogin = new System.Windows.Forms.Button();
+            this.btnViewReceipt = new System.Windows.Forms.Button();
             this.lblAmount = new System.Windows.Forms.Label();
             this.panelMain = new System.Windows.Forms.Panel();
             this.lblFailedReason = new System.Windows.Forms.Label();
@@ -72,19 +72,19 @@ namespace DraraRio.UserControls
             this.lblTransID.Text = "-";
             this.lblTransID.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
-            // btnLogin
+            // btnViewReceipt
             // 
-            this.btnLogin.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(59)))), ((int)(((byte)(120)))), ((int)(((byte)(251)))));
-            this.btnLogin.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnLogin.Font = new System.Drawing.Font("Verdana", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.btnLogin.ForeColor = System.Drawing.Color.White;
-            this.btnLogin.Location = new System.Drawing.Point(80, 100);
-            this.btnLogin.Name = "btnLogin";
-            this.btnLogin.Size = new System.Drawing.Size(117, 30);
-            this.btnLogin.TabIndex = 195;
-            this.btnLogin.Text = "View Receipt";
-            this.btnLogin.UseVisualStyleBackColor = false;
-            this.btnLogin.Click += new System.EventHandler(this.btnLogin_Click);
+            this.btnViewReceipt.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(59)))), ((int)(((byte)(120)))), ((int)(((byte)(251)))));
+            this.btnViewReceipt.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.btnViewReceipt.Font = new System.Drawing.Font("Verdana", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnViewReceipt.ForeColor = System.Drawing.Color.White;
+            this.btnViewReceipt.Location = new System.Drawing.Point(80, 100);
+            this.btnViewReceipt.Name = "btnViewReceipt";
+            this.btnViewReceipt.Size = new System.Drawing.Size(117, 30);
+            this.btnViewReceipt.TabIndex = 195;
+            this.btnViewReceipt.Text = "View Receipt";
+            this.btnViewReceipt.UseVisualStyleBackColor = false;
+            this.btnViewReceipt.Click += new System.EventHandler(this.btnViewReceipt_Click);
             // 
             // lblAmount
             // 
@@ -163,7 +163,7 @@ namespace DraraRio.UserControls
             // panelReceipt
             // 
             this.panelReceipt.Controls.Add(this.labelPMSWriteback);
-            this.panelReceipt.Controls.Add(this.btnLogin);
+            this.panelReceipt.Controls.Add(this.btnViewReceipt);
             this.panelReceipt.Controls.Add(this.lblTransID);
             this.panelReceipt.Controls.Add(this.lblTransIDHead);
             this.panelReceipt.Location = new System.Drawing.Point(15, 246);
@@ -276,7 +276,7 @@ namespace DraraRio.UserControls
         private System.Windows.Forms.Label lblPaymentStatus;
         private System.Windows.Forms.Label lblTransIDHead;
         private System.Windows.Forms.Label lblTransID;
-        private System.Windows.Forms.Button btnLogin;
+        private System.Windows.Forms.Button btnViewReceipt;
         private System.Windows.Forms.Label lblAmount;
         private System.Windows.Forms.Panel panelMain;
         private System.Windows.Forms.Panel panelReceipt;

@@ -120,14 +120,14 @@ namespace DraraRio.UserControls
                 if (isWritebackSuccessfull)
                 {
                     lblTransIDHead.Visible = true;
-                    btnLogin.Visible = true;
+                    btnViewReceipt.Visible = true;
                     labelPMSWriteback.Text = "Transaction recorded in " + CommonClasses.configurationData.PMSName;
                 }
                 else
                 {
                     labelPMSWriteback.ForeColor = System.Drawing.Color.Red;
                     lblTransIDHead.Visible = false;
-                    btnLogin.Visible = false;
+                    btnViewReceipt.Visible = false;
                     labelPMSWriteback.Text = "Unable to add transaction in " + CommonClasses.configurationData.PMSName;
                     MessageBox.Show("Unable to add payment in " + CommonClasses.configurationData.PMSName + ".\r\nAre you sure you have validated payment entry in " + CommonClasses.configurationData.PMSName + "?");
                 }
@@ -139,7 +139,7 @@ namespace DraraRio.UserControls
                 this.Height = 250;
                 this.CenterToParent();
                 lblTransIDHead.Visible = false;
-                btnLogin.Visible = false;
+                btnViewReceipt.Visible = false;
                 picResult.Image = Properties.Resources.PaymentFailed;
                 lblPaymentStatus.Text = "Payment failed.";
                 lblFailedReason.Text = FailedReason;
@@ -414,7 +414,7 @@ namespace DraraRio.UserControls
             this.Close();
         }
 
-        private void btnLogin_Click(object sender, EventArgs e)
+        private void btnViewReceipt_Click(object sender, EventArgs e)
         {
             TransactionDetailsModel trans = new TransactionDetailsModel();
             trans.PatDetails = this.P;
