@@ -77,22 +77,22 @@ namespace DraraRio.UserControls
             // "AdjustmentTypeID:AdjustmentTypeName" entries.
             this.cboAdjustmentTypes.Items.Clear();
             ETLManagement eTLManagement = new ETLManagement();
-            foreach (AdjustmentTypeModel current in eTLManagement.GetAdjustmentTypesData())
+            foreach (AdjustmentTypeModel adjustmentType in eTLManagement.GetAdjustmentTypesData())
             {
-                this.cboAdjustmentTypes.Items.Add(current.AdjustmentTypeID + ":" + current.AdjustmentTypeName);
+                this.cboAdjustmentTypes.Items.Add(adjustmentType.AdjustmentTypeID + ":" + adjustmentType.AdjustmentTypeName);
             }
-            int num = -1;
-            int num2 = 0;
-            foreach (PracticeModel current2 in eTLManagement.GetAllPractices(false))
+            int patientPracticeIndex = -1;
+            int practiceIndex = 0;
+            foreach (PracticeModel practice in eTLManagement.GetAllPractices(false))
             {
                 // Practice IDs are compared ignoring case and surrounding spaces; if several
                 // match, the last match is selected.
-                if (!string.IsNullOrEmpty(this.P.PracticeID) && this.P.PracticeID.ToLower().Trim() == current2.PracticeID.ToLower().Trim())
+                if (!string.IsNullOrEmpty(this.P.PracticeID) && this.P.PracticeID.ToLower().Trim() == practice.PracticeID.ToLower().Trim())
                 {
-                    num = num2;
+                    patientPracticeIndex = practiceIndex;
                 }
-                this.cboPracticeList.Items.Add(current2.PracticeID + ":" + current2.PracticeName);
-                num2++;
+                this.cboPracticeList.Items.Add(practice.PracticeID + ":" + practice.PracticeName);
+                practiceIndex++;
             }
             try
             {
@@ -102,9 +102,9 @@ namespace DraraRio.UserControls
                 {
                     this.cboPracticeList.SelectedIndex = 0;
                 }
-                else if (num >= 0)
+                else if (patientPracticeIndex >= 0)
                 {
-                    this.cboPracticeList.SelectedIndex = num;
+                    this.cboPracticeList.SelectedIndex = patientPracticeIndex;
                 }
             }
             catch
