@@ -585,7 +585,7 @@ namespace PaymentsTests.Screens
                 {
                     Set(f, "txtRefundAmount", amount);
                     Ui.Get<ComboBox>(f, "cboAdjustmentTypes").SelectedIndex = 0;
-                    Ui.Click(f, "btnLogin_Click");
+                    Ui.Click(f, "btnProcess_Click");
                     if (amount != "4,04")
                     {
                         f.Close();
@@ -632,9 +632,9 @@ namespace PaymentsTests.Screens
                 foreach (string amount in new[] { "20", "0" })
                 {
                     Set(frm, "txtRefundAmount", amount);
-                    Ui.Click(frm, "btnLogin_Click");
+                    Ui.Click(frm, "btnProcess_Click");
                 }
-                Assert.True(Ui.Get<Button>(frm, "btnLogin").Enabled);
+                Assert.True(Ui.Get<Button>(frm, "btnProcess").Enabled);
                 frm.Close();
             });
             Assert.Equal(new[] { "Full refund already processed for this transaction.", "Full refund already processed for this transaction." }, Ui.Messages);
@@ -651,7 +651,7 @@ namespace PaymentsTests.Screens
                     frm.Show();
                     Ui.Get<ComboBox>(frm, "cboAdjustmentTypes").SelectedIndex = 0;
                     Set(frm, "txtRefundAmount", "5");
-                    Ui.Click(frm, "btnLogin_Click");
+                    Ui.Click(frm, "btnProcess_Click");
                     Assert.Equal("Select practice", Ui.Get<ErrorProvider>(frm, "errorProvider1").GetError(Ui.Get<ComboBox>(frm, "cboPracticeList")));
                     frm.Close();
                 });

@@ -43,7 +43,7 @@ namespace DraraRio.UserControls
         private Label label4;
         private Label label3;
         private Label label2;
-        private Button btnLogin;
+        private Button btnProcess;
         private Button button1;
         private PictureBox picLoginprogress;
         private PictureBox PicLogo;
@@ -158,7 +158,7 @@ namespace DraraRio.UserControls
                     configurationData config = new configurationData();
                     // The RefundDetails row is written only after the payment service reports
                     // success and after the writeback is attempted, whatever its result, so the
-                    // running total in btnLogin_Click counts refunds the service accepted even
+                    // running total in btnProcess_Click counts refunds the service accepted even
                     // when the adjustment was not recorded. GetTableSQL is the configuration
                     // call that takes parameters; the insert returns no rows.
                     config.GetTableSQL("insert into RefundDetails(TransID,RefundValue) values(@TransID,@RefundValue)", "@TransID", this.OriginalTransactionID, "@RefundValue", this.RefundAmount);
@@ -175,7 +175,7 @@ namespace DraraRio.UserControls
         private void Bwrefund_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             this.picLoginprogress.Visible = false;
-            this.btnLogin.Enabled = true;
+            this.btnProcess.Enabled = true;
             if (this.isRefundSuccessfull)
             {
                 if (this.isWritebackSuccessfull)
@@ -202,7 +202,7 @@ namespace DraraRio.UserControls
         }
         /// <summary>
         /// Only checks that the adjustment type and amount text are non-empty and that a practice
-        /// is selected; numeric and range checks happen in btnLogin_Click.
+        /// is selected; numeric and range checks happen in btnProcess_Click.
         /// </summary>
         private bool isValidated()
         {
@@ -225,7 +225,7 @@ namespace DraraRio.UserControls
             }
             return result;
         }
-        private void btnLogin_Click(object sender, EventArgs e)
+        private void btnProcess_Click(object sender, EventArgs e)
         {
             if (this.isValidated())
             {
@@ -280,7 +280,7 @@ namespace DraraRio.UserControls
                             })[0];
                             // The button stays disabled until RunWorkerCompleted so a second click
                             // cannot send a second refund while the first is in flight.
-                            this.btnLogin.Enabled = false;
+                            this.btnProcess.Enabled = false;
                             this.picLoginprogress.Visible = true;
                             BackgroundWorker backgroundWorker = new BackgroundWorker();
                             backgroundWorker.DoWork += new DoWorkEventHandler(this.Bwrefund_DoWork);
@@ -322,7 +322,7 @@ namespace DraraRio.UserControls
             this.label4 = new Label();
             this.label3 = new Label();
             this.label2 = new Label();
-            this.btnLogin = new Button();
+            this.btnProcess = new Button();
             this.button1 = new Button();
             this.panelTop = new Panel();
             this.PicLogo = new PictureBox();
@@ -471,17 +471,17 @@ namespace DraraRio.UserControls
             this.label2.TabIndex = 112;
             this.label2.Text = "Transaction ID:";
             this.label2.TextAlign = ContentAlignment.MiddleLeft;
-            this.btnLogin.BackColor = Color.FromArgb(59, 120, 251);
-            this.btnLogin.FlatStyle = FlatStyle.Flat;
-            this.btnLogin.Font = new Font("Verdana", 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            this.btnLogin.ForeColor = Color.White;
-            this.btnLogin.Location = new Point(200, 303);
-            this.btnLogin.Name = "btnLogin";
-            this.btnLogin.Size = new Size(90, 30);
-            this.btnLogin.TabIndex = 3;
-            this.btnLogin.Text = "Process";
-            this.btnLogin.UseVisualStyleBackColor = false;
-            this.btnLogin.Click += new EventHandler(this.btnLogin_Click);
+            this.btnProcess.BackColor = Color.FromArgb(59, 120, 251);
+            this.btnProcess.FlatStyle = FlatStyle.Flat;
+            this.btnProcess.Font = new Font("Verdana", 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.btnProcess.ForeColor = Color.White;
+            this.btnProcess.Location = new Point(200, 303);
+            this.btnProcess.Name = "btnProcess";
+            this.btnProcess.Size = new Size(90, 30);
+            this.btnProcess.TabIndex = 3;
+            this.btnProcess.Text = "Process";
+            this.btnProcess.UseVisualStyleBackColor = false;
+            this.btnProcess.Click += new EventHandler(this.btnProcess_Click);
             this.button1.BackColor = Color.Gray;
             this.button1.FlatStyle = FlatStyle.Flat;
             this.button1.Font = new Font("Verdana", 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
@@ -546,7 +546,7 @@ namespace DraraRio.UserControls
             this.BackColor = Color.White;
             base.ClientSize = new Size(440, 347);
             base.Controls.Add(this.picLoginprogress);
-            base.Controls.Add(this.btnLogin);
+            base.Controls.Add(this.btnProcess);
             base.Controls.Add(this.button1);
             base.Controls.Add(this.panel2);
             base.Controls.Add(this.panelTop);
