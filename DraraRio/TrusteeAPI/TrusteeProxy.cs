@@ -969,15 +969,15 @@ namespace TrusteeAPI
 				throw new Exception("Custid cannot be null.");
 			}
 
-            DateTime od = System.Convert.ToDateTime(fromdt);
-            string datess1 = od.ToString("MM-dd-yyyy HH:mm:ss");
-            DateTime oodss = System.Convert.ToDateTime(todt);
-            string datessb = oodss.ToString("MM-dd-yyyy HH:mm:ss");
+            DateTime fromDate = System.Convert.ToDateTime(fromdt);
+            string beginDate = fromDate.ToString("MM-dd-yyyy HH:mm:ss");
+            DateTime toDate = System.Convert.ToDateTime(todt);
+            string endDate = toDate.ToString("MM-dd-yyyy HH:mm:ss");
 
 
             string @params = "custid=" + CommonClasses.configurationData.QuametecControllerID + "," + Uri.EscapeDataString(custid) + 
 				"&password=" + Uri.EscapeDataString(CommonClasses.configurationData.QuametecControllerPW) +
-                "&querytype=transaction&format=csv&begindate=" + Uri.EscapeDataString(datess1) + "&enddate=" + Uri.EscapeDataString(datessb) +
+                "&querytype=transaction&format=csv&begindate=" + Uri.EscapeDataString(beginDate) + "&enddate=" + Uri.EscapeDataString(endDate) +
                 "&ticket=" + Uri.EscapeDataString(CommonClasses.configurationData.GetCustomFieldPatID(P.PatID, P.GuarID, P.PracticeID));
 
 		
@@ -1068,14 +1068,14 @@ namespace TrusteeAPI
                 throw new Exception("Custid cannot be null.");
             }
 
-            DateTime od = System.Convert.ToDateTime(fromdt);
-            string datess1 = od.ToString("MM-dd-yyyy HH:mm:ss");
-            DateTime oodss = System.Convert.ToDateTime(todt);
-            string datessb = oodss.ToString("MM-dd-yyyy HH:mm:ss");
+            DateTime fromDate = System.Convert.ToDateTime(fromdt);
+            string beginDate = fromDate.ToString("MM-dd-yyyy HH:mm:ss");
+            DateTime toDate = System.Convert.ToDateTime(todt);
+            string endDate = toDate.ToString("MM-dd-yyyy HH:mm:ss");
 
             string @params = "custid=" + CommonClasses.configurationData.QuametecControllerID + "," + Uri.EscapeDataString(custid) +
                 "&password=" + Uri.EscapeDataString(CommonClasses.configurationData.QuametecControllerPW) +
-                "&querytype=transaction&format=csv&begindate=" + Uri.EscapeDataString(datess1) + "&enddate=" + Uri.EscapeDataString(datessb);
+                "&querytype=transaction&format=csv&begindate=" + Uri.EscapeDataString(beginDate) + "&enddate=" + Uri.EscapeDataString(endDate);
 
 
             System.Net.ServicePointManager.Expect100Continue = true;
@@ -1270,14 +1270,14 @@ namespace TrusteeAPI
                 csvReader.SetDelimiters(new string[] { "," });
                 csvReader.TextFieldType = Microsoft.VisualBasic.FileIO.FieldType.Delimited;
      
-                bool fier = true;
+                bool isFirstLine = true;
                 while (!csvReader.EndOfData)
                 {
                     try
                     {
                         string[] fieldData = csvReader.ReadFields();
                         //Read columns from the header line
-                        if (hasHeader == true && fier == true)
+                        if (hasHeader == true && isFirstLine == true)
                         {
                             foreach (string column in fieldData)
                             {
@@ -1291,7 +1291,7 @@ namespace TrusteeAPI
                                 }
 
                             }
-                            fier = false;
+                            isFirstLine = false;
                             continue;
                         }
                         DataRow dr = dt.NewRow();
