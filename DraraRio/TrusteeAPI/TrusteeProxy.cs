@@ -991,7 +991,6 @@ namespace TrusteeAPI
 
 
 			req.Method = "GET";
-			string headers = Regex.Replace("text/xml", @"Content-Type", "", RegexOptions.IgnoreCase);
 			req.ContentType = "text/xml";
 
             string postresult1 = "";
@@ -1087,7 +1086,6 @@ namespace TrusteeAPI
             var req = (HttpWebRequest)WebRequest.Create(CommonClasses.configurationData.VendorUrl(QUERY_URL + @params));
 
             req.Method = "GET";
-            string headers = Regex.Replace("text/xml", @"Content-Type", "", RegexOptions.IgnoreCase);
             req.ContentType = "text/xml";
 
             string postresult1 = "";
@@ -1180,7 +1178,6 @@ namespace TrusteeAPI
 
 
 			req.Method = "GET";
-			string headers = Regex.Replace("text/xml", @"Content-Type", "", RegexOptions.IgnoreCase);
 			req.ContentType = "text/xml";
 
             string postresult1 = "";
@@ -1233,7 +1230,6 @@ namespace TrusteeAPI
 
 
 			req.Method = "GET";
-			string headers = Regex.Replace("text/xml", @"Content-Type", "", RegexOptions.IgnoreCase);
 			req.ContentType = "text/xml";
 
             string postresult1 = "";
