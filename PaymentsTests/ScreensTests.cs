@@ -318,7 +318,7 @@ namespace PaymentsTests.Screens
                 }
                 else if (f is frmUserSelection)
                 {
-                    Ui.Get<ComboBox>(f, "cboProvider").SelectedIndex = 1;
+                    Ui.Get<ComboBox>(f, "cboPMSUser").SelectedIndex = 1;
                     Ui.Click(f, "btnSelect_Click");
                 }
                 if (f is frmMakePayment)

@@ -20,7 +20,7 @@ namespace DraraRio.UserControls
 
         private Label label2;
 
-        private ComboBox cboProvider;
+        private ComboBox cboPMSUser;
 
         private Label lblProvider;
 
@@ -56,8 +56,8 @@ namespace DraraRio.UserControls
                 // picks the user; a ':' in an ID or name is kept. With nothing selected, the index
                 // is -1; the empty catch then swallows the exception and the dialog closes without
                 // saving anything.
-                configurationData.PMSUserID = objPMSUserList[cboProvider.SelectedIndex].PMSUserID;
-                configurationData.PMSUserName = objPMSUserList[cboProvider.SelectedIndex].PMSUserName;
+                configurationData.PMSUserID = objPMSUserList[cboPMSUser.SelectedIndex].PMSUserID;
+                configurationData.PMSUserName = objPMSUserList[cboPMSUser.SelectedIndex].PMSUserName;
                 configurationData objConf = new configurationData();
                 objConf.UpdateConfiguration("PMSUserID", configurationData.PMSUserID);
                 objConf.UpdateConfiguration("PMSUserName", configurationData.PMSUserName);
@@ -72,12 +72,12 @@ namespace DraraRio.UserControls
         {
             try
             {
-                cboProvider.Items.Clear();
+                cboPMSUser.Items.Clear();
                 foreach (PMSUserModel item in objPMSUserList)
                 {
                     // Each item is "ID:Name", in the list's order; btnSelect_Click reads the user
                     // at the selected index.
-                    cboProvider.Items.Add(item.PMSUserID + ":" + item.PMSUserName);
+                    cboPMSUser.Items.Add(item.PMSUserID + ":" + item.PMSUserName);
                 }
             }
             catch
@@ -110,7 +110,7 @@ namespace DraraRio.UserControls
             panelCentral = new Panel();
             lblStarDescription = new Label();
             label2 = new Label();
-            cboProvider = new ComboBox();
+            cboPMSUser = new ComboBox();
             lblProvider = new Label();
             btnCancel = new Button();
             btnSelect = new Button();
@@ -129,7 +129,7 @@ namespace DraraRio.UserControls
             panelCentral.BackColor = Color.FromArgb(230, 239, 250);
             panelCentral.Controls.Add(lblStarDescription);
             panelCentral.Controls.Add(label2);
-            panelCentral.Controls.Add(cboProvider);
+            panelCentral.Controls.Add(cboPMSUser);
             panelCentral.Controls.Add(lblProvider);
             panelCentral.ForeColor = Color.Black;
             panelCentral.Location = new Point(26, 52);
@@ -156,15 +156,15 @@ namespace DraraRio.UserControls
             label2.TabIndex = 138;
             label2.Text = "Select Practice Management System User assigned to you.";
             label2.TextAlign = ContentAlignment.MiddleLeft;
-            // cboProvider
-            cboProvider.DropDownStyle = ComboBoxStyle.DropDownList;
-            cboProvider.Font = new Font("Calibri", 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            cboProvider.ForeColor = Color.Black;
-            cboProvider.FormattingEnabled = true;
-            cboProvider.Location = new Point(88, 83);
-            cboProvider.Name = "cboProvider";
-            cboProvider.Size = new Size(196, 23);
-            cboProvider.TabIndex = 0;
+            // cboPMSUser
+            cboPMSUser.DropDownStyle = ComboBoxStyle.DropDownList;
+            cboPMSUser.Font = new Font("Calibri", 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            cboPMSUser.ForeColor = Color.Black;
+            cboPMSUser.FormattingEnabled = true;
+            cboPMSUser.Location = new Point(88, 83);
+            cboPMSUser.Name = "cboPMSUser";
+            cboPMSUser.Size = new Size(196, 23);
+            cboPMSUser.TabIndex = 0;
             // lblProvider
             lblProvider.AutoSize = true;
             lblProvider.BackColor = Color.Transparent;
