@@ -1011,28 +1011,28 @@ namespace TrusteeAPI
                 DataTable dt = LoadCSV(postresult1);
                 dt.TableName = "transaction";
 
-                DataTable dt1 = new DataTable("transaction");
-				dt1.Columns.Add("CardNumberMasked");
-				dt1.Columns.Add("Expiry");
-				dt1.Columns.Add("TransactionID");
-				dt1.Columns.Add("TimeStamp",typeof(DateTime));
-				dt1.Columns.Add("TransactionStatus");
-				dt1.Columns.Add("TransactionType");
-				dt1.Columns.Add("TransactionAmount");
-				dt1.Columns.Add("ApprovedAmount");
-				dt1.Columns.Add("BillingID");
-				dt1.Columns.Add("CCType");
-				dt1.Columns.Add("OriginalTransactionID");
-				dt1.Columns.Add("ProviderID");
-				dt1.Columns.Add("RefundAmount");
-				dt1.Columns.Add("IsPaymentPlanTransaction");
-				dt1.Columns.Add("UserName");
+                DataTable dtTransactions = new DataTable("transaction");
+				dtTransactions.Columns.Add("CardNumberMasked");
+				dtTransactions.Columns.Add("Expiry");
+				dtTransactions.Columns.Add("TransactionID");
+				dtTransactions.Columns.Add("TimeStamp",typeof(DateTime));
+				dtTransactions.Columns.Add("TransactionStatus");
+				dtTransactions.Columns.Add("TransactionType");
+				dtTransactions.Columns.Add("TransactionAmount");
+				dtTransactions.Columns.Add("ApprovedAmount");
+				dtTransactions.Columns.Add("BillingID");
+				dtTransactions.Columns.Add("CCType");
+				dtTransactions.Columns.Add("OriginalTransactionID");
+				dtTransactions.Columns.Add("ProviderID");
+				dtTransactions.Columns.Add("RefundAmount");
+				dtTransactions.Columns.Add("IsPaymentPlanTransaction");
+				dtTransactions.Columns.Add("UserName");
 
 				if (dt != null)
                 {
                     foreach (DataRow dr in dt.Rows)
                     {
-                        DataRow row = dt1.NewRow();
+                        DataRow row = dtTransactions.NewRow();
 						row[0] = dr["cc"].ToString();
                         row[1] = dr["exp"].ToString();
 						row[2] = dr["transid"].ToString();
@@ -1052,10 +1052,10 @@ namespace TrusteeAPI
                             row[13] = dr["customfield5"].ToString();
                         }
 						row[14] = dr["customfield7"].ToString();
-						dt1.Rows.Add(row);
+						dtTransactions.Rows.Add(row);
                     }
                 }
-				records.Tables.Add(dt1);
+				records.Tables.Add(dtTransactions);
             return records;
 		}
 
@@ -1105,28 +1105,28 @@ namespace TrusteeAPI
             DataTable dt = LoadCSV(postresult1);
             dt.TableName = "transaction";
 
-            DataTable dt1 = new DataTable("transaction");
-            dt1.Columns.Add("CardNumberMasked");
-            dt1.Columns.Add("Expiry");
-            dt1.Columns.Add("TransactionID");
-            dt1.Columns.Add("TimeStamp", typeof(DateTime));
-            dt1.Columns.Add("TransactionStatus");
-            dt1.Columns.Add("TransactionType");
-            dt1.Columns.Add("TransactionAmount");
-            dt1.Columns.Add("ApprovedAmount");
-            dt1.Columns.Add("BillingID");
-            dt1.Columns.Add("CCType");
-            dt1.Columns.Add("OriginalTransactionID");
-            dt1.Columns.Add("ProviderID");
-            dt1.Columns.Add("RefundAmount");
-            dt1.Columns.Add("Ticket");
-            dt1.Columns.Add("UserName");
+            DataTable dtTransactions = new DataTable("transaction");
+            dtTransactions.Columns.Add("CardNumberMasked");
+            dtTransactions.Columns.Add("Expiry");
+            dtTransactions.Columns.Add("TransactionID");
+            dtTransactions.Columns.Add("TimeStamp", typeof(DateTime));
+            dtTransactions.Columns.Add("TransactionStatus");
+            dtTransactions.Columns.Add("TransactionType");
+            dtTransactions.Columns.Add("TransactionAmount");
+            dtTransactions.Columns.Add("ApprovedAmount");
+            dtTransactions.Columns.Add("BillingID");
+            dtTransactions.Columns.Add("CCType");
+            dtTransactions.Columns.Add("OriginalTransactionID");
+            dtTransactions.Columns.Add("ProviderID");
+            dtTransactions.Columns.Add("RefundAmount");
+            dtTransactions.Columns.Add("Ticket");
+            dtTransactions.Columns.Add("UserName");
 
             if (dt != null)
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    DataRow row = dt1.NewRow();
+                    DataRow row = dtTransactions.NewRow();
                     row[0] = dr["cc"].ToString();
                     row[1] = dr["exp"].ToString();
                     row[2] = dr["transid"].ToString();
@@ -1142,10 +1142,10 @@ namespace TrusteeAPI
                     row[12] = dr["credit_amount"].ToString();
                     row[13] = dr["Ticket"].ToString();
                     row[14] = dr["customfield7"].ToString();
-                    dt1.Rows.Add(row);
+                    dtTransactions.Rows.Add(row);
                 }
             }
-            records.Tables.Add(dt1);
+            records.Tables.Add(dtTransactions);
             
             return records;
         }
