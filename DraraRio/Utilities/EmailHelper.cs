@@ -40,7 +40,6 @@ namespace DraraRio.Utilities
                         _smtpClient.EnableSsl = _SslEnabled[i];
 
                         _mailMessage.From = new MailAddress(FromEmail, FromName);
-                        System.Net.CredentialCache _myCache = new System.Net.CredentialCache();
                         System.Net.NetworkCredential smtpUserInfo = new System.Net.NetworkCredential(_emailUserName[i], _emailPassword[i]);
                         _smtpClient.Credentials = smtpUserInfo;
 
@@ -48,7 +47,6 @@ namespace DraraRio.Utilities
                         _mailMessage.Subject = Subject;
                         _mailMessage.IsBodyHtml = isBodyFormatHtml;
                         _mailMessage.Body = Body;
-                        object _userState = new object();
 
                         _smtpClient.Send(_mailMessage);
                         _returnValue = true;
