@@ -318,7 +318,7 @@ namespace PaymentsTests.Screens
                 }
                 else if (f is frmUserSelection)
                 {
-                    Ui.Get<ComboBox>(f, "cboProvider").SelectedIndex = 1;
+                    Ui.Get<ComboBox>(f, "cboPMSUser").SelectedIndex = 1;
                     Ui.Click(f, "btnSelect_Click");
                 }
                 if (f is frmMakePayment)
@@ -420,7 +420,7 @@ namespace PaymentsTests.Screens
                     f.Close();
                 }
             };
-            Ui.Call(() => Ui.Click(pc, "btnLogin_Click"));
+            Ui.Call(() => Ui.Click(pc, "btnViewReceipt_Click"));
             Assert.Equal("Mary Smith", receipt["lblPatientName"]);
             Assert.Equal(Ui.Get<Label>(pc, "lblTransID").Text, receipt["lblTransactionID"]);
             Assert.Equal("CreditCardSwipe", receipt["lblTransactionType"]);
@@ -585,7 +585,7 @@ namespace PaymentsTests.Screens
                 {
                     Set(f, "txtRefundAmount", amount);
                     Ui.Get<ComboBox>(f, "cboAdjustmentTypes").SelectedIndex = 0;
-                    Ui.Click(f, "btnLogin_Click");
+                    Ui.Click(f, "btnProcess_Click");
                     if (amount != "4,04")
                     {
                         f.Close();
@@ -632,9 +632,9 @@ namespace PaymentsTests.Screens
                 foreach (string amount in new[] { "20", "0" })
                 {
                     Set(frm, "txtRefundAmount", amount);
-                    Ui.Click(frm, "btnLogin_Click");
+                    Ui.Click(frm, "btnProcess_Click");
                 }
-                Assert.True(Ui.Get<Button>(frm, "btnLogin").Enabled);
+                Assert.True(Ui.Get<Button>(frm, "btnProcess").Enabled);
                 frm.Close();
             });
             Assert.Equal(new[] { "Full refund already processed for this transaction.", "Full refund already processed for this transaction." }, Ui.Messages);
@@ -651,7 +651,7 @@ namespace PaymentsTests.Screens
                     frm.Show();
                     Ui.Get<ComboBox>(frm, "cboAdjustmentTypes").SelectedIndex = 0;
                     Set(frm, "txtRefundAmount", "5");
-                    Ui.Click(frm, "btnLogin_Click");
+                    Ui.Click(frm, "btnProcess_Click");
                     Assert.Equal("Select practice", Ui.Get<ErrorProvider>(frm, "errorProvider1").GetError(Ui.Get<ComboBox>(frm, "cboPracticeList")));
                     frm.Close();
                 });
@@ -716,7 +716,7 @@ namespace PaymentsTests.Screens
                 }, out frmMakePayment frm, out IAsyncResult pay);
                 Assert.True(pc.isPaymentSuccessfull);
                 Assert.Equal("Unable to add transaction in " + configurationData.PMSName, Ui.Get<Label>(pc, "labelPMSWriteback").Text);
-                Assert.False(Ui.Call(() => Ui.Get<Button>(pc, "btnLogin").Visible));
+                Assert.False(Ui.Call(() => Ui.Get<Button>(pc, "btnViewReceipt").Visible));
                 Ui.WaitFor(() => Ui.Messages.Any(m => m.StartsWith("Unable to add payment in ")));
                 Finish(pc, frm, pay);
             }

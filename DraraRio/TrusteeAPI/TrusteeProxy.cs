@@ -969,15 +969,15 @@ namespace TrusteeAPI
 				throw new Exception("Custid cannot be null.");
 			}
 
-            DateTime od = System.Convert.ToDateTime(fromdt);
-            string datess1 = od.ToString("MM-dd-yyyy HH:mm:ss");
-            DateTime oodss = System.Convert.ToDateTime(todt);
-            string datessb = oodss.ToString("MM-dd-yyyy HH:mm:ss");
+            DateTime fromDate = System.Convert.ToDateTime(fromdt);
+            string beginDate = fromDate.ToString("MM-dd-yyyy HH:mm:ss");
+            DateTime toDate = System.Convert.ToDateTime(todt);
+            string endDate = toDate.ToString("MM-dd-yyyy HH:mm:ss");
 
 
             string @params = "custid=" + CommonClasses.configurationData.QuametecControllerID + "," + Uri.EscapeDataString(custid) + 
 				"&password=" + Uri.EscapeDataString(CommonClasses.configurationData.QuametecControllerPW) +
-                "&querytype=transaction&format=csv&begindate=" + Uri.EscapeDataString(datess1) + "&enddate=" + Uri.EscapeDataString(datessb) +
+                "&querytype=transaction&format=csv&begindate=" + Uri.EscapeDataString(beginDate) + "&enddate=" + Uri.EscapeDataString(endDate) +
                 "&ticket=" + Uri.EscapeDataString(CommonClasses.configurationData.GetCustomFieldPatID(P.PatID, P.GuarID, P.PracticeID));
 
 		
@@ -991,7 +991,6 @@ namespace TrusteeAPI
 
 
 			req.Method = "GET";
-			string headers = Regex.Replace("text/xml", @"Content-Type", "", RegexOptions.IgnoreCase);
 			req.ContentType = "text/xml";
 
             string postresult1 = "";
@@ -1012,28 +1011,28 @@ namespace TrusteeAPI
                 DataTable dt = LoadCSV(postresult1);
                 dt.TableName = "transaction";
 
-                DataTable dt1 = new DataTable("transaction");
-				dt1.Columns.Add("CardNumberMasked");
-				dt1.Columns.Add("Expiry");
-				dt1.Columns.Add("TransactionID");
-				dt1.Columns.Add("TimeStamp",typeof(DateTime));
-				dt1.Columns.Add("TransactionStatus");
-				dt1.Columns.Add("TransactionType");
-				dt1.Columns.Add("TransactionAmount");
-				dt1.Columns.Add("ApprovedAmount");
-				dt1.Columns.Add("BillingID");
-				dt1.Columns.Add("CCType");
-				dt1.Columns.Add("OriginalTransactionID");
-				dt1.Columns.Add("ProviderID");
-				dt1.Columns.Add("RefundAmount");
-				dt1.Columns.Add("IsPaymentPlanTransaction");
-				dt1.Columns.Add("UserName");
+                DataTable dtTransactions = new DataTable("transaction");
+				dtTransactions.Columns.Add("CardNumberMasked");
+				dtTransactions.Columns.Add("Expiry");
+				dtTransactions.Columns.Add("TransactionID");
+				dtTransactions.Columns.Add("TimeStamp",typeof(DateTime));
+				dtTransactions.Columns.Add("TransactionStatus");
+				dtTransactions.Columns.Add("TransactionType");
+				dtTransactions.Columns.Add("TransactionAmount");
+				dtTransactions.Columns.Add("ApprovedAmount");
+				dtTransactions.Columns.Add("BillingID");
+				dtTransactions.Columns.Add("CCType");
+				dtTransactions.Columns.Add("OriginalTransactionID");
+				dtTransactions.Columns.Add("ProviderID");
+				dtTransactions.Columns.Add("RefundAmount");
+				dtTransactions.Columns.Add("IsPaymentPlanTransaction");
+				dtTransactions.Columns.Add("UserName");
 
 				if (dt != null)
                 {
                     foreach (DataRow dr in dt.Rows)
                     {
-                        DataRow row = dt1.NewRow();
+                        DataRow row = dtTransactions.NewRow();
 						row[0] = dr["cc"].ToString();
                         row[1] = dr["exp"].ToString();
 						row[2] = dr["transid"].ToString();
@@ -1053,10 +1052,10 @@ namespace TrusteeAPI
                             row[13] = dr["customfield5"].ToString();
                         }
 						row[14] = dr["customfield7"].ToString();
-						dt1.Rows.Add(row);
+						dtTransactions.Rows.Add(row);
                     }
                 }
-				records.Tables.Add(dt1);
+				records.Tables.Add(dtTransactions);
             return records;
 		}
 
@@ -1068,14 +1067,14 @@ namespace TrusteeAPI
                 throw new Exception("Custid cannot be null.");
             }
 
-            DateTime od = System.Convert.ToDateTime(fromdt);
-            string datess1 = od.ToString("MM-dd-yyyy HH:mm:ss");
-            DateTime oodss = System.Convert.ToDateTime(todt);
-            string datessb = oodss.ToString("MM-dd-yyyy HH:mm:ss");
+            DateTime fromDate = System.Convert.ToDateTime(fromdt);
+            string beginDate = fromDate.ToString("MM-dd-yyyy HH:mm:ss");
+            DateTime toDate = System.Convert.ToDateTime(todt);
+            string endDate = toDate.ToString("MM-dd-yyyy HH:mm:ss");
 
             string @params = "custid=" + CommonClasses.configurationData.QuametecControllerID + "," + Uri.EscapeDataString(custid) +
                 "&password=" + Uri.EscapeDataString(CommonClasses.configurationData.QuametecControllerPW) +
-                "&querytype=transaction&format=csv&begindate=" + Uri.EscapeDataString(datess1) + "&enddate=" + Uri.EscapeDataString(datessb);
+                "&querytype=transaction&format=csv&begindate=" + Uri.EscapeDataString(beginDate) + "&enddate=" + Uri.EscapeDataString(endDate);
 
 
             System.Net.ServicePointManager.Expect100Continue = true;
@@ -1087,7 +1086,6 @@ namespace TrusteeAPI
             var req = (HttpWebRequest)WebRequest.Create(CommonClasses.configurationData.VendorUrl(QUERY_URL + @params));
 
             req.Method = "GET";
-            string headers = Regex.Replace("text/xml", @"Content-Type", "", RegexOptions.IgnoreCase);
             req.ContentType = "text/xml";
 
             string postresult1 = "";
@@ -1107,28 +1105,28 @@ namespace TrusteeAPI
             DataTable dt = LoadCSV(postresult1);
             dt.TableName = "transaction";
 
-            DataTable dt1 = new DataTable("transaction");
-            dt1.Columns.Add("CardNumberMasked");
-            dt1.Columns.Add("Expiry");
-            dt1.Columns.Add("TransactionID");
-            dt1.Columns.Add("TimeStamp", typeof(DateTime));
-            dt1.Columns.Add("TransactionStatus");
-            dt1.Columns.Add("TransactionType");
-            dt1.Columns.Add("TransactionAmount");
-            dt1.Columns.Add("ApprovedAmount");
-            dt1.Columns.Add("BillingID");
-            dt1.Columns.Add("CCType");
-            dt1.Columns.Add("OriginalTransactionID");
-            dt1.Columns.Add("ProviderID");
-            dt1.Columns.Add("RefundAmount");
-            dt1.Columns.Add("Ticket");
-            dt1.Columns.Add("UserName");
+            DataTable dtTransactions = new DataTable("transaction");
+            dtTransactions.Columns.Add("CardNumberMasked");
+            dtTransactions.Columns.Add("Expiry");
+            dtTransactions.Columns.Add("TransactionID");
+            dtTransactions.Columns.Add("TimeStamp", typeof(DateTime));
+            dtTransactions.Columns.Add("TransactionStatus");
+            dtTransactions.Columns.Add("TransactionType");
+            dtTransactions.Columns.Add("TransactionAmount");
+            dtTransactions.Columns.Add("ApprovedAmount");
+            dtTransactions.Columns.Add("BillingID");
+            dtTransactions.Columns.Add("CCType");
+            dtTransactions.Columns.Add("OriginalTransactionID");
+            dtTransactions.Columns.Add("ProviderID");
+            dtTransactions.Columns.Add("RefundAmount");
+            dtTransactions.Columns.Add("Ticket");
+            dtTransactions.Columns.Add("UserName");
 
             if (dt != null)
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    DataRow row = dt1.NewRow();
+                    DataRow row = dtTransactions.NewRow();
                     row[0] = dr["cc"].ToString();
                     row[1] = dr["exp"].ToString();
                     row[2] = dr["transid"].ToString();
@@ -1144,10 +1142,10 @@ namespace TrusteeAPI
                     row[12] = dr["credit_amount"].ToString();
                     row[13] = dr["Ticket"].ToString();
                     row[14] = dr["customfield7"].ToString();
-                    dt1.Rows.Add(row);
+                    dtTransactions.Rows.Add(row);
                 }
             }
-            records.Tables.Add(dt1);
+            records.Tables.Add(dtTransactions);
             
             return records;
         }
@@ -1180,7 +1178,6 @@ namespace TrusteeAPI
 
 
 			req.Method = "GET";
-			string headers = Regex.Replace("text/xml", @"Content-Type", "", RegexOptions.IgnoreCase);
 			req.ContentType = "text/xml";
 
             string postresult1 = "";
@@ -1233,7 +1230,6 @@ namespace TrusteeAPI
 
 
 			req.Method = "GET";
-			string headers = Regex.Replace("text/xml", @"Content-Type", "", RegexOptions.IgnoreCase);
 			req.ContentType = "text/xml";
 
             string postresult1 = "";
@@ -1270,14 +1266,14 @@ namespace TrusteeAPI
                 csvReader.SetDelimiters(new string[] { "," });
                 csvReader.TextFieldType = Microsoft.VisualBasic.FileIO.FieldType.Delimited;
      
-                bool fier = true;
+                bool isFirstLine = true;
                 while (!csvReader.EndOfData)
                 {
                     try
                     {
                         string[] fieldData = csvReader.ReadFields();
                         //Read columns from the header line
-                        if (hasHeader == true && fier == true)
+                        if (hasHeader == true && isFirstLine == true)
                         {
                             foreach (string column in fieldData)
                             {
@@ -1291,7 +1287,7 @@ namespace TrusteeAPI
                                 }
 
                             }
-                            fier = false;
+                            isFirstLine = false;
                             continue;
                         }
                         DataRow dr = dt.NewRow();
