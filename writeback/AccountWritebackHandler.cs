@@ -149,13 +149,11 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                                                                              where t.StatementNum > 0
                                                                              orderby t.StatementNum descending
                                                                              select t).ToList<TransactionHeader>();
-                    bool flag2 = list != null;
-                    if (flag2)
+                    if (list != null)
                     {
                         foreach (TransactionHeader current in list)
                         {
-                            bool flag3 = current.StatementNum > 0;
-                            if (flag3)
+                            if (current.StatementNum > 0)
                             {
                                 transactionHeader.StatementNum = current.StatementNum;
                                 break;
@@ -174,14 +172,12 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             {
                 // DetailList may arrive as null from a new TransactionHeader; it is created here
                 // so the branches below can Add to it.
-                bool flag4 = transactionHeader.DetailList == null;
-                if (flag4)
+                if (transactionHeader.DetailList == null)
                 {
                     transactionHeader.DetailList = new List<TransactionDetail>();
                 }
                 fi.Add(string.Format(ResourceStrings.eg(1417935860), flag));
-                bool flag5 = !flag;
-                if (flag5)
+                if (!flag)
                 {
                     try
                     {
@@ -189,8 +185,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                         // the service returns them. No sort is applied.
                         List<TransactionHeader> unpaid2 = this.GetUnPaidDebitTransactionsByPatientIds(ref this.accService, text);
                         List<TransactionHeader> list2 = unpaid2?.Where(t => t.Balance > 0m).ToList<TransactionHeader>();
-                        bool flag6 = list2 == null;
-                        if (flag6)
+                        if (list2 == null)
                         {
                             list2 = new List<TransactionHeader>();
                         }
@@ -205,8 +200,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                         // and the sentinel takes whatever remains. Example: 100 against balances
                         // 60 and 30 gives details of -60, -30 and then -10 on the sentinel.
                         decimal num2 = num;
-                        bool flag7 = num2 < 0m;
-                        if (flag7)
+                        if (num2 < 0m)
                         {
                             num2 *= -1m;
                         }
@@ -215,8 +209,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                         // the next pass, so the detail for the current charge is still written.
                         foreach (TransactionHeader current2 in list2)
                         {
-                            bool flag9 = flag8;
-                            if (flag9)
+                            if (flag8)
                             {
                                 break;
                             }
@@ -226,16 +219,14 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                                 // A charge whose balance covers the remainder takes all of it and
                                 // ends the spread. A zero remainder only happens on a zero
                                 // payment, and then it lands on the first charge as a 0 detail.
-                                bool flag10 = current2.Balance >= num2;
-                                if (flag10)
+                                if (current2.Balance >= num2)
                                 {
                                     flag8 = true;
                                     num3 = num2;
                                 }
                                 else
                                 {
-                                    bool flag11 = current2.TranNum == -1;
-                                    if (flag11)
+                                    if (current2.TranNum == -1)
                                     {
                                         num3 = num2;
                                         flag8 = true;
@@ -244,18 +235,16 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                                     {
                                         num3 = current2.Balance;
                                         num2 -= current2.Balance;
-                                        bool flag12 = num2 <= 0m;
-                                        if (flag12)
+                                        if (num2 <= 0m)
                                         {
                                             flag8 = true;
                                         }
                                     }
                                 }
                                 Patterson.Services.PatientService.Patient patient = new Patterson.Services.PatientService.Patient();
-                                bool flag13 = num3 > 0m;
                                 // Detail amounts are stored as negatives, because payments reduce
                                 // the charge they are applied to.
-                                if (flag13)
+                                if (num3 > 0m)
                                 {
                                     num3 *= -1m;
                                 }
@@ -305,11 +294,9 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                                     // Only an existing charge is touched. Paid totals are updated
                                     // only for insurance payment types; this handler itself only
                                     // ever builds Adjustment or DebitPayment.
-                                    bool flag14 = transactionHeader2.TranNum != -1;
-                                    if (flag14)
+                                    if (transactionHeader2.TranNum != -1)
                                     {
-                                        bool flag15 = transactionHeader.TranType == TransactionType.PrimaryInsurancePayment;
-                                        if (flag15)
+                                        if (transactionHeader.TranType == TransactionType.PrimaryInsurancePayment)
                                         {
                                             transactionHeader2.PaidPrimary += transactionDetail.Amount;
                                             fi.Add(string.Format(ResourceStrings.eg(1417935801), transactionHeader2.PaidPrimary));
@@ -317,16 +304,14 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                                         }
                                         else
                                         {
-                                            bool flag16 = transactionHeader.TranType == TransactionType.SecondaryInsurancePayment;
-                                            if (flag16)
+                                            if (transactionHeader.TranType == TransactionType.SecondaryInsurancePayment)
                                             {
                                                 transactionHeader2.PaidSecondary += transactionDetail.Amount;
                                                 fi.Add(string.Format(ResourceStrings.eg(1417934860), transactionHeader2.PaidSecondary));
                                                 this.UpdateTransaction(ref this.accService, ref transactionHeader2, transactionHeader.UserId, DateTime.Now, false, false, false);
                                             }
                                         }
-                                        bool flag17 = transactionHeader2.DetailList.Count > 0;
-                                        if (flag17)
+                                        if (transactionHeader2.DetailList.Count > 0)
                                         {
                                             teand.Add(string.Format(ResourceStrings.eg(1417935067), transactionHeader2.DetailList[transactionHeader2.DetailList.Count - 1].DetailId));
                                         }
@@ -341,8 +326,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                                 }
                                 try
                                 {
-                                    bool flag18 = transactionHeader.DetailList.Count > 0;
-                                    if (flag18)
+                                    if (transactionHeader.DetailList.Count > 0)
                                     {
                                         teand.Add(string.Format(ResourceStrings.eg(1417935103), transactionHeader.DetailList[transactionHeader.DetailList.Count - 1].DetailId));
                                     }
@@ -368,8 +352,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                         // as failure and logged.
                         this.CreateTransaction(ref this.accService, ref transactionHeader, provider);
                         fi.Add(string.Format(ResourceStrings.eg(1417935169), transactionHeader.TranNum, num));
-                        bool flag19 = transactionHeader.TranNum <= 0;
-                        if (flag19)
+                        if (transactionHeader.TranNum <= 0)
                         {
                             throw new Exception(string.Format(ResourceStrings.eg(1417935115), epr.PatId));
                         }
@@ -422,8 +405,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                             fi.Add(string.Format(ResourceStrings.eg(1417935332), string.Join(ResourceStrings.eg(1417935234), transactionHeader.DetailList.Select(delegate (TransactionDetail d) { return d.DetailId; }).ToArray<int>())));
                             this.CreateTransaction(ref this.accService, ref transactionHeader, provider);
                             fi.Add(string.Format(ResourceStrings.eg(1417935169), transactionHeader.TranNum, num));
-                            bool flag20 = transactionHeader.TranNum <= 0;
-                            if (flag20)
+                            if (transactionHeader.TranNum <= 0)
                             {
                                 throw new Exception(string.Format(ResourceStrings.eg(1417935115), epr.PatId));
                             }
@@ -437,15 +419,13 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                         Thread.Sleep(500);
                         List<TransactionHeader> unpaid3 = this.GetUnPaidDebitTransactionsByPatientIds(ref this.accService, text);
                         List<TransactionHeader> list3 = unpaid3?.Where(t => t.Balance > 0m).ToList<TransactionHeader>();
-                        bool flag21 = list3 == null;
-                        if (flag21)
+                        if (list3 == null)
                         {
                             list3 = new List<TransactionHeader>();
                         }
                         // When no charge has a balance, the new adjustment itself becomes the only
                         // entry. The credit range then starts and ends at its TranNum.
-                        bool flag22 = list3.Count <= 0;
-                        if (flag22)
+                        if (list3.Count <= 0)
                         {
                             list3.Add(new TransactionHeader
                             {
@@ -502,8 +482,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                             fi.Add(string.Format(ResourceStrings.eg(1417935332), string.Join(ResourceStrings.eg(1417935234), transactionHeader.DetailList.Select(delegate (TransactionDetail d) { return d.DetailId; }).ToArray<int>())));
                             this.CreateTransaction(ref this.accService, ref transactionHeader, provider);
                             fi.Add(string.Format(ResourceStrings.eg(1417935169), transactionHeader.TranNum, num));
-                            bool flag23 = transactionHeader.TranNum <= 0;
-                            if (flag23)
+                            if (transactionHeader.TranNum <= 0)
                             {
                                 throw new Exception(string.Format(ResourceStrings.eg(1417935115), epr.PatId));
                             }
@@ -636,8 +615,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             }
             catch (TimeoutException ex)
             {
-                bool flag2 = !flag;
-                if (flag2)
+                if (!flag)
                 {
                     flag = true;
                     Thread.Sleep(2000);
@@ -660,8 +638,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             }
             catch (TimeoutException ex)
             {
-                bool flag2 = !flag;
-                if (flag2)
+                if (!flag)
                 {
                     flag = true;
                     Thread.Sleep(2000);
@@ -686,8 +663,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             }
             catch (TimeoutException ex)
             {
-                bool flag2 = !flag;
-                if (flag2)
+                if (!flag)
                 {
                     flag = true;
                     Thread.Sleep(2000);
@@ -714,8 +690,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             }
             catch (TimeoutException ex)
             {
-                bool flag2 = !flag;
-                if (flag2)
+                if (!flag)
                 {
                     flag = true;
                     Thread.Sleep(2000);
@@ -738,8 +713,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             }
             catch (TimeoutException ex)
             {
-                bool flag2 = !flag;
-                if (flag2)
+                if (!flag)
                 {
                     flag = true;
                     Thread.Sleep(2000);
@@ -762,8 +736,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             }
             catch (TimeoutException ex)
             {
-                bool flag2 = !flag;
-                if (flag2)
+                if (!flag)
                 {
                     flag = true;
                     Thread.Sleep(2000);
