@@ -73,35 +73,35 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
         {
             // A record counts as an adjustment only when it has an adjustment type and no pay type
             // (PaytypeId == -1). Everything else is written as a DebitPayment.
-            bool flag = epr.AdjustmentType != -1 && epr.PaytypeId == -1;
-            decimal num = epr.Amount;
+            bool isAdjustment = epr.AdjustmentType != -1 && epr.PaytypeId == -1;
+            decimal amount = epr.Amount;
             // Adjustments are always sent as positive amounts, so -25.00 becomes 25.00. Payment
             // amounts keep their sign here.
-            if (flag && num < 0m)
+            if (isAdjustment && amount < 0m)
             {
-                num *= -1m;
+                amount *= -1m;
             }
             // Unpaid charges are looked up by guarantor when it differs from the patient, ignoring
             // case; otherwise they are looked up by the patient.
-            string text = epr.PatId;
+            string patientOrGuarantorId = epr.PatId;
             if (epr.GuarId.ToLower() != epr.PatId.ToLower())
             {
-                text = epr.GuarId;
+                patientOrGuarantorId = epr.GuarId;
             }
             // The posting user falls back to the rendering provider when UserId is null or empty.
-            string text2 = string.IsNullOrEmpty(epr.UserId) ? epr.Prov : epr.UserId;
+            string userId = string.IsNullOrEmpty(epr.UserId) ? epr.Prov : epr.UserId;
             string collectionsGoTo = epr.Prov;
             Provider provider = new Provider();
-            Provider provider2 = new Provider();
+            Provider renderingProvider = new Provider();
             try
             {
                 // A failed lookup leaves collections going to epr.Prov. Only a non-blank
                 // CollectionsGoTo on that provider redirects them.
-                this.GetProviderById(ref this.prov_service, epr.Prov, ref provider2);
-                bool hasCollectionsGoTo = !string.IsNullOrWhiteSpace(provider2.CollectionsGoTo);
+                this.GetProviderById(ref this.prov_service, epr.Prov, ref renderingProvider);
+                bool hasCollectionsGoTo = !string.IsNullOrWhiteSpace(renderingProvider.CollectionsGoTo);
                 if (hasCollectionsGoTo)
                 {
-                    collectionsGoTo = provider2.CollectionsGoTo;
+                    collectionsGoTo = renderingProvider.CollectionsGoTo;
                 }
             }
             catch (Exception ex2)
@@ -110,7 +110,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             }
             try
             {
-                this.GetProviderById(ref this.prov_service, text2, ref provider);
+                this.GetProviderById(ref this.prov_service, userId, ref provider);
             }
             catch (Exception ex6)
             {
@@ -121,13 +121,13 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             }
             TransactionHeader transactionHeader = new TransactionHeader
             {
-                Amount = num,
+                Amount = amount,
                 Description = epr.ProcNote,
                 TranDate = epr.ProcDate,
-                TranType = (flag ? TransactionType.Adjustment : TransactionType.DebitPayment),
+                TranType = (isAdjustment ? TransactionType.Adjustment : TransactionType.DebitPayment),
                 PaytypeId = epr.PaytypeId,
                 TranNum = -1,
-                UserId = text2,
+                UserId = userId,
                 Status = ResourceStrings.eg(1417935743),
                 Impacts = ResourceStrings.eg(1417935735),
                 AgingDate = new DateTime?(epr.ProcDate),
@@ -144,14 +144,14 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             {
                 try
                 {
-                    List<TransactionHeader> unpaid = this.GetUnPaidDebitTransactionsByPatientIds(ref this.accService, text);
-                    List<TransactionHeader> list = unpaid == null ? null : (from t in unpaid
+                    List<TransactionHeader> unpaid = this.GetUnPaidDebitTransactionsByPatientIds(ref this.accService, patientOrGuarantorId);
+                    List<TransactionHeader> chargesWithStatement = unpaid == null ? null : (from t in unpaid
                                                                              where t.StatementNum > 0
                                                                              orderby t.StatementNum descending
                                                                              select t).ToList<TransactionHeader>();
-                    if (list != null)
+                    if (chargesWithStatement != null)
                     {
-                        foreach (TransactionHeader current in list)
+                        foreach (TransactionHeader current in chargesWithStatement)
                         {
                             if (current.StatementNum > 0)
                             {
@@ -166,8 +166,8 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                     LogWriter.WriteError(ResourceStrings.eg(1417934638), ex.Message);
                 }
             }
-            List<string> fi = new List<string>();
-            fi.Add(string.Format(ResourceStrings.eg(1417935678), isApplyWalkout, transactionHeader.StatementNum));
+            List<string> logLines = new List<string>();
+            logLines.Add(string.Format(ResourceStrings.eg(1417935678), isApplyWalkout, transactionHeader.StatementNum));
             try
             {
                 // DetailList may arrive as null from a new TransactionHeader; it is created here
@@ -176,77 +176,77 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                 {
                     transactionHeader.DetailList = new List<TransactionDetail>();
                 }
-                fi.Add(string.Format(ResourceStrings.eg(1417935860), flag));
-                if (!flag)
+                logLines.Add(string.Format(ResourceStrings.eg(1417935860), isAdjustment));
+                if (!isAdjustment)
                 {
                     try
                     {
                         // Payments are spread over charges with a positive balance, in the order
                         // the service returns them. No sort is applied.
-                        List<TransactionHeader> unpaid2 = this.GetUnPaidDebitTransactionsByPatientIds(ref this.accService, text);
-                        List<TransactionHeader> list2 = unpaid2?.Where(t => t.Balance > 0m).ToList<TransactionHeader>();
-                        if (list2 == null)
+                        List<TransactionHeader> unpaid2 = this.GetUnPaidDebitTransactionsByPatientIds(ref this.accService, patientOrGuarantorId);
+                        List<TransactionHeader> openCharges = unpaid2?.Where(t => t.Balance > 0m).ToList<TransactionHeader>();
+                        if (openCharges == null)
                         {
-                            list2 = new List<TransactionHeader>();
+                            openCharges = new List<TransactionHeader>();
                         }
                         // A sentinel entry with TranNum -1 is added last, so any amount left after
                         // all charges is still posted as one detail. That detail has AppliedTo -1.
-                        list2.Add(new TransactionHeader
+                        openCharges.Add(new TransactionHeader
                         {
                             TranNum = -1
                         });
-                        fi.Add(string.Format(ResourceStrings.eg(1417935747), list2.Count));
+                        logLines.Add(string.Format(ResourceStrings.eg(1417935747), openCharges.Count));
                         // Works on the absolute amount. Each detail takes min(balance, remaining),
                         // and the sentinel takes whatever remains. Example: 100 against balances
                         // 60 and 30 gives details of -60, -30 and then -10 on the sentinel.
-                        decimal num2 = num;
-                        if (num2 < 0m)
+                        decimal remaining = amount;
+                        if (remaining < 0m)
                         {
-                            num2 *= -1m;
+                            remaining *= -1m;
                         }
-                        bool flag8 = false;
-                        // flag8 marks the amount as fully placed. The loop breaks at the top of
+                        bool fullyPlaced = false;
+                        // Once the amount is fully placed, the loop breaks at the top of
                         // the next pass, so the detail for the current charge is still written.
-                        foreach (TransactionHeader current2 in list2)
+                        foreach (TransactionHeader charge in openCharges)
                         {
-                            if (flag8)
+                            if (fullyPlaced)
                             {
                                 break;
                             }
                             try
                             {
-                                decimal num3 = default(decimal);
+                                decimal detailAmount = default(decimal);
                                 // A charge whose balance covers the remainder takes all of it and
                                 // ends the spread. A zero remainder only happens on a zero
                                 // payment, and then it lands on the first charge as a 0 detail.
-                                if (current2.Balance >= num2)
+                                if (charge.Balance >= remaining)
                                 {
-                                    flag8 = true;
-                                    num3 = num2;
+                                    fullyPlaced = true;
+                                    detailAmount = remaining;
                                 }
                                 else
                                 {
-                                    if (current2.TranNum == -1)
+                                    if (charge.TranNum == -1)
                                     {
-                                        num3 = num2;
-                                        flag8 = true;
+                                        detailAmount = remaining;
+                                        fullyPlaced = true;
                                     }
                                     else
                                     {
-                                        num3 = current2.Balance;
-                                        num2 -= current2.Balance;
-                                        if (num2 <= 0m)
+                                        detailAmount = charge.Balance;
+                                        remaining -= charge.Balance;
+                                        if (remaining <= 0m)
                                         {
-                                            flag8 = true;
+                                            fullyPlaced = true;
                                         }
                                     }
                                 }
                                 Patterson.Services.PatientService.Patient patient = new Patterson.Services.PatientService.Patient();
                                 // Detail amounts are stored as negatives, because payments reduce
                                 // the charge they are applied to.
-                                if (num3 > 0m)
+                                if (detailAmount > 0m)
                                 {
-                                    num3 *= -1m;
+                                    detailAmount *= -1m;
                                 }
                                 Provider collectionsProvider = new Provider();
                                 Provider detailProvider = new Provider();
@@ -267,8 +267,8 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                                 {
                                     TranNum = -1,
                                     UserId = transactionHeader.UserId,
-                                    Amount = num3,
-                                    AppliedTo = new int?(current2.TranNum),
+                                    Amount = detailAmount,
+                                    AppliedTo = new int?(charge.TranNum),
                                     CollectionsGoTo = collectionsGoTo,
                                     CollectionsGoToProvName = collectionsProvider.FullName,
                                     DateEntered = transactionHeader.TranDate,
@@ -284,40 +284,40 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                                     CurrentState = DataContractState.Added
                                 };
                                 transactionHeader.DetailList.Add(transactionDetail);
-                                List<string> teand = new List<string>();
+                                List<string> detailLog = new List<string>();
                                 // The empty catches keep detail logging from stopping the spread;
                                 // a failure here only loses log text.
                                 try
                                 {
-                                    TransactionHeader transactionHeader2 = new TransactionHeader();
-                                    this.GetTransactionByTranNum(ref this.accService, current2.TranNum, ref transactionHeader2);
+                                    TransactionHeader existingCharge = new TransactionHeader();
+                                    this.GetTransactionByTranNum(ref this.accService, charge.TranNum, ref existingCharge);
                                     // Only an existing charge is touched. Paid totals are updated
                                     // only for insurance payment types; this handler itself only
                                     // ever builds Adjustment or DebitPayment.
-                                    if (transactionHeader2.TranNum != -1)
+                                    if (existingCharge.TranNum != -1)
                                     {
                                         if (transactionHeader.TranType == TransactionType.PrimaryInsurancePayment)
                                         {
-                                            transactionHeader2.PaidPrimary += transactionDetail.Amount;
-                                            fi.Add(string.Format(ResourceStrings.eg(1417935801), transactionHeader2.PaidPrimary));
-                                            this.UpdateTransaction(ref this.accService, ref transactionHeader2, transactionHeader.UserId, DateTime.Now, false, false, false);
+                                            existingCharge.PaidPrimary += transactionDetail.Amount;
+                                            logLines.Add(string.Format(ResourceStrings.eg(1417935801), existingCharge.PaidPrimary));
+                                            this.UpdateTransaction(ref this.accService, ref existingCharge, transactionHeader.UserId, DateTime.Now, false, false, false);
                                         }
                                         else
                                         {
                                             if (transactionHeader.TranType == TransactionType.SecondaryInsurancePayment)
                                             {
-                                                transactionHeader2.PaidSecondary += transactionDetail.Amount;
-                                                fi.Add(string.Format(ResourceStrings.eg(1417934860), transactionHeader2.PaidSecondary));
-                                                this.UpdateTransaction(ref this.accService, ref transactionHeader2, transactionHeader.UserId, DateTime.Now, false, false, false);
+                                                existingCharge.PaidSecondary += transactionDetail.Amount;
+                                                logLines.Add(string.Format(ResourceStrings.eg(1417934860), existingCharge.PaidSecondary));
+                                                this.UpdateTransaction(ref this.accService, ref existingCharge, transactionHeader.UserId, DateTime.Now, false, false, false);
                                             }
                                         }
-                                        if (transactionHeader2.DetailList.Count > 0)
+                                        if (existingCharge.DetailList.Count > 0)
                                         {
-                                            teand.Add(string.Format(ResourceStrings.eg(1417935067), transactionHeader2.DetailList[transactionHeader2.DetailList.Count - 1].DetailId));
+                                            detailLog.Add(string.Format(ResourceStrings.eg(1417935067), existingCharge.DetailList[existingCharge.DetailList.Count - 1].DetailId));
                                         }
                                         else
                                         {
-                                            teand.Add(string.Format(ResourceStrings.eg(1417935067), 0));
+                                            detailLog.Add(string.Format(ResourceStrings.eg(1417935067), 0));
                                         }
                                     }
                                 }
@@ -328,15 +328,15 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                                 {
                                     if (transactionHeader.DetailList.Count > 0)
                                     {
-                                        teand.Add(string.Format(ResourceStrings.eg(1417935103), transactionHeader.DetailList[transactionHeader.DetailList.Count - 1].DetailId));
+                                        detailLog.Add(string.Format(ResourceStrings.eg(1417935103), transactionHeader.DetailList[transactionHeader.DetailList.Count - 1].DetailId));
                                     }
                                     else
                                     {
-                                        teand.Add(string.Format(ResourceStrings.eg(1417935103), 0));
+                                        detailLog.Add(string.Format(ResourceStrings.eg(1417935103), 0));
                                     }
-                                    teand.Add(string.Format(ResourceStrings.eg(1417934988), current2.TranNum));
-                                    teand.Add(string.Format(ResourceStrings.eg(1417935000), num3));
-                                    fi.Add(string.Format(ResourceStrings.eg(1417935015), string.Join(ResourceStrings.eg(1417935180), teand.ToArray())));
+                                    detailLog.Add(string.Format(ResourceStrings.eg(1417934988), charge.TranNum));
+                                    detailLog.Add(string.Format(ResourceStrings.eg(1417935000), detailAmount));
+                                    logLines.Add(string.Format(ResourceStrings.eg(1417935015), string.Join(ResourceStrings.eg(1417935180), detailLog.ToArray())));
                                 }
                                 catch
                                 {
@@ -351,7 +351,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                         // a failure creates nothing. A TranNum of 0 or less afterwards is treated
                         // as failure and logged.
                         this.CreateTransaction(ref this.accService, ref transactionHeader, provider);
-                        fi.Add(string.Format(ResourceStrings.eg(1417935169), transactionHeader.TranNum, num));
+                        logLines.Add(string.Format(ResourceStrings.eg(1417935169), transactionHeader.TranNum, amount));
                         if (transactionHeader.TranNum <= 0)
                         {
                             throw new Exception(string.Format(ResourceStrings.eg(1417935115), epr.PatId));
@@ -369,7 +369,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                     // positive.
                     AgedBalance agedBalance = new AgedBalance();
                     this.accService.GetAgedBalanceByResponsibleParty(epr.GuarId, ref agedBalance);
-                    fi.Add(string.Format(ResourceStrings.eg(1417935297), agedBalance.Balance > 0m));
+                    logLines.Add(string.Format(ResourceStrings.eg(1417935297), agedBalance.Balance > 0m));
                     bool noBalance = agedBalance.Balance <= 0m;
                     if (noBalance)
                     {
@@ -402,9 +402,9 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                             transactionDetail2.PatientPracticeId = patient2.PracticeId;
                             transactionDetail2.CurrentState = DataContractState.Added;
                             transactionHeader.DetailList.Add(transactionDetail2);
-                            fi.Add(string.Format(ResourceStrings.eg(1417935332), string.Join(ResourceStrings.eg(1417935234), transactionHeader.DetailList.Select(delegate (TransactionDetail d) { return d.DetailId; }).ToArray<int>())));
+                            logLines.Add(string.Format(ResourceStrings.eg(1417935332), string.Join(ResourceStrings.eg(1417935234), transactionHeader.DetailList.Select(delegate (TransactionDetail d) { return d.DetailId; }).ToArray<int>())));
                             this.CreateTransaction(ref this.accService, ref transactionHeader, provider);
-                            fi.Add(string.Format(ResourceStrings.eg(1417935169), transactionHeader.TranNum, num));
+                            logLines.Add(string.Format(ResourceStrings.eg(1417935169), transactionHeader.TranNum, amount));
                             if (transactionHeader.TranNum <= 0)
                             {
                                 throw new Exception(string.Format(ResourceStrings.eg(1417935115), epr.PatId));
@@ -417,30 +417,30 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                         // Pauses briefly before re-reading charges, so the new adjustment is
                         // visible to the following query.
                         Thread.Sleep(500);
-                        List<TransactionHeader> unpaid3 = this.GetUnPaidDebitTransactionsByPatientIds(ref this.accService, text);
-                        List<TransactionHeader> list3 = unpaid3?.Where(t => t.Balance > 0m).ToList<TransactionHeader>();
-                        if (list3 == null)
+                        List<TransactionHeader> unpaid3 = this.GetUnPaidDebitTransactionsByPatientIds(ref this.accService, patientOrGuarantorId);
+                        List<TransactionHeader> openCharges = unpaid3?.Where(t => t.Balance > 0m).ToList<TransactionHeader>();
+                        if (openCharges == null)
                         {
-                            list3 = new List<TransactionHeader>();
+                            openCharges = new List<TransactionHeader>();
                         }
                         // When no charge has a balance, the new adjustment itself becomes the only
                         // entry. The credit range then starts and ends at its TranNum.
-                        if (list3.Count <= 0)
+                        if (openCharges.Count <= 0)
                         {
-                            list3.Add(new TransactionHeader
+                            openCharges.Add(new TransactionHeader
                             {
                                 TranNum = transactionHeader.TranNum
                             });
                         }
-                        fi.Add(string.Format(ResourceStrings.eg(1417935747), list3.Count));
+                        logLines.Add(string.Format(ResourceStrings.eg(1417935747), openCharges.Count));
                         try
                         {
                             // The proxy is kept in a field only for this call. Credits are
                             // auto-assigned over the TranNum range from the first to the last
                             // unpaid charge, in the order returned.
                             this.unCreditService = new ClientProxy<IUnassignedCreditService>(ResourceStrings.eg(1417935258), new InstanceContext(this), binder, null, null, false);
-                            fi.Add(string.Format(ResourceStrings.eg(1417935292), list3[0].TranNum, list3[list3.Count - 1].TranNum));
-                            this.unCreditService.Proxy.AutoAssignUnassignedCredits(list3[0].TranNum, list3[list3.Count - 1].TranNum, false, DateTime.Now, transactionHeader.UserId);
+                            logLines.Add(string.Format(ResourceStrings.eg(1417935292), openCharges[0].TranNum, openCharges[openCharges.Count - 1].TranNum));
+                            this.unCreditService.Proxy.AutoAssignUnassignedCredits(openCharges[0].TranNum, openCharges[openCharges.Count - 1].TranNum, false, DateTime.Now, transactionHeader.UserId);
                             // This wait gives the credit assignment time to run before processing
                             // continues.
                             Thread.Sleep(2000);
@@ -479,9 +479,9 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                             transactionDetail3.PatientPracticeId = patient3.PracticeId;
                             transactionDetail3.CurrentState = DataContractState.Added;
                             transactionHeader.DetailList.Add(transactionDetail3);
-                            fi.Add(string.Format(ResourceStrings.eg(1417935332), string.Join(ResourceStrings.eg(1417935234), transactionHeader.DetailList.Select(delegate (TransactionDetail d) { return d.DetailId; }).ToArray<int>())));
+                            logLines.Add(string.Format(ResourceStrings.eg(1417935332), string.Join(ResourceStrings.eg(1417935234), transactionHeader.DetailList.Select(delegate (TransactionDetail d) { return d.DetailId; }).ToArray<int>())));
                             this.CreateTransaction(ref this.accService, ref transactionHeader, provider);
-                            fi.Add(string.Format(ResourceStrings.eg(1417935169), transactionHeader.TranNum, num));
+                            logLines.Add(string.Format(ResourceStrings.eg(1417935169), transactionHeader.TranNum, amount));
                             if (transactionHeader.TranNum <= 0)
                             {
                                 throw new Exception(string.Format(ResourceStrings.eg(1417935115), epr.PatId));
@@ -500,7 +500,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
                 // log lines are still written afterwards.
                 LogWriter.WriteError(string.Format(ResourceStrings.eg(1417934459), transactionHeader.TranNum), ex5.Message + ResourceStrings.eg(1417934354) + ex5?.InnerException?.Message);
             }
-            LogWriter.WriteLog(string.Format(ResourceStrings.eg(1417934393), string.Join(ResourceStrings.eg(1417934544), fi?.ToArray())));
+            LogWriter.WriteLog(string.Format(ResourceStrings.eg(1417934393), string.Join(ResourceStrings.eg(1417934544), logLines?.ToArray())));
             LogWriter.WriteLog(ResourceStrings.eg(1417934567));
             result = ResourceStrings.eg(1417934505) + transactionHeader?.TranNum;
         }
