@@ -31,7 +31,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
     public string ProcessLog(Proclog epr)
     {
         LogWriter.WriteLog(ResourceStrings.eg(1417935582));
-        ESEncryptedConfigurationData eSEncryptedConfigurationData = new MyClass().HelpMe2RaedESConfig(CommandLineRunner.ConfigFilePath);
+        ESEncryptedConfigurationData eSEncryptedConfigurationData = new ConfigurationReader().ReadConfiguration(CommandLineRunner.ConfigFilePath);
         AccountingCallbackHandler callbackHandler = new AccountingCallbackHandler();
         callbackHandler.TryApplyConfiguration();
         BindingInfo bindingSettings = callbackHandler.ReadBindingSettings();

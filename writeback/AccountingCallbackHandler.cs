@@ -21,8 +21,8 @@ internal sealed class AccountingCallbackHandler : IAccountingCallback
     {
         try
         {
-            MyClass myClass = new MyClass();
-            ESEncryptedConfigurationData eSEncryptedConfigurationData = myClass.HelpMe2RaedESConfig(CommandLineRunner.ConfigFilePath);
+            ConfigurationReader configReader = new ConfigurationReader();
+            ESEncryptedConfigurationData eSEncryptedConfigurationData = configReader.ReadConfiguration(CommandLineRunner.ConfigFilePath);
             BindingInfo settings = ReadBindingSettings();
             string text = string.Empty;
             // With no saved host the first probe is skipped and text stays empty, so the next

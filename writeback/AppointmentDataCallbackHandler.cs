@@ -26,8 +26,8 @@ public sealed class AppointmentDataCallbackHandler : IAppointmentDataCallback
     public string ProcessCommand(Eaglesoft.Writeback.Util.Appointment psettings)
     {
         LogWriter.WriteLog("Start PushAppointment() [18.2.4]");
-        MyClass myClass = new MyClass();
-        ESEncryptedConfigurationData eSEncryptedConfigurationData = myClass.HelpMe2RaedESConfig(CommandLineRunner.ConfigFilePath);
+        ConfigurationReader configReader = new ConfigurationReader();
+        ESEncryptedConfigurationData eSEncryptedConfigurationData = configReader.ReadConfiguration(CommandLineRunner.ConfigFilePath);
         AccountingCallbackHandler account = new AccountingCallbackHandler();
         // Probes the endpoints and saves the first one that answers, so the settings read on the
         // next line reflect that choice.

@@ -51,8 +51,8 @@ public sealed class WalkoutProcessor : IAccountingCallback, IProviderCallback, I
         // apart.
         int errorCount = 0;
 
-        MyClass configReader = new MyClass();
-        ESEncryptedConfigurationData _configurationData = configReader.HelpMe2RaedESConfig(CommandLineRunner.ConfigFilePath);
+        ConfigurationReader configReader = new ConfigurationReader();
+        ESEncryptedConfigurationData _configurationData = configReader.ReadConfiguration(CommandLineRunner.ConfigFilePath);
 
         AccountingCallbackHandler callbackHandler = new AccountingCallbackHandler();
         callbackHandler.TryApplyConfiguration();

@@ -6,12 +6,12 @@ namespace ESInfo
     /// <summary>
     /// Reads the PMS configuration file.
     /// </summary>
-    public class MyClass
+    public class ConfigurationReader
     {
         /// <summary>
         /// Reads the file at path, the XmlSerializer form of ESEncryptedConfigurationData.
         /// </summary>
-        public ESEncryptedConfigurationData HelpMe2RaedESConfig(string path)
+        public ESEncryptedConfigurationData ReadConfiguration(string path)
         {
             using (FileStream stream = File.OpenRead(path))
             {

@@ -51,7 +51,7 @@ namespace Eaglesoft.Writeback.Util
             {
                 return string.Empty;
             }
-            string host = new MyClass().HelpMe2RaedESConfig(path).Host;
+            string host = new ConfigurationReader().ReadConfiguration(path).Host;
             return Dns.GetHostAddresses(host).First(a => a.AddressFamily == AddressFamily.InterNetwork).ToString();
         }
 
