@@ -89,7 +89,7 @@ public sealed class AppointmentSyncClient : IAppointmentDataCallback
             throw;
         }
 
-        return "SUCCESS";
+        return Constants.SUCCESS;
     }
     /// <summary>
     /// This method is called when asynchronous paged read operations start in server
