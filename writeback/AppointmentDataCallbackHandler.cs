@@ -54,7 +54,7 @@ public sealed class AppointmentDataCallbackHandler : IAppointmentDataCallback
         };
         _proxy = new ClientProxy<IAppointmentDataService>(ServiceNameEnum.AppointmentDataService.ToString(), new InstanceContext(this), bindingInfo);
         _setting = new AppointmentData();
-        if (psettings.CommandName?.ToLower() == "delete")
+        if (psettings.CommandName?.ToLower() == Constants.WRITEBACK_COMMAND_DELETE)
         {
             // Subscribes for updates on this one appointment so AppointmentDataUpdated can match
             // the echoed change against _setting.
@@ -76,7 +76,7 @@ public sealed class AppointmentDataCallbackHandler : IAppointmentDataCallback
             }
             _proxy.Proxy.Unsubscribe(SubscriptionType.Update);
         }
-        else if (psettings.CommandName?.ToLower() == "change")
+        else if (psettings.CommandName?.ToLower() == Constants.WRITEBACK_COMMAND_CHANGE)
         {
             // Defaults: 30 minutes, now, practice 1. Invalid numbers or dates in the input throw
             // from Convert rather than falling back.

@@ -23,7 +23,7 @@ public sealed class AppointmentSyncClient : IAppointmentDataCallback
         {
             this.m_appointmentDataService = factory.CreateChannel();
             this.m_currentAppoint = new AppointmentData();
-            if (apt.CommandName?.ToLower() == Constants.WRITEBACK_COMMMAND_B)
+            if (apt.CommandName?.ToLower() == Constants.WRITEBACK_COMMAND_DELETE)
             {
                 this.m_appointmentDataService.Subscribe(AppointmentDataSubscriptions.UpdatedItem, DateTime.MinValue, DateTime.MaxValue, Convert.ToInt32(apt.SrNo), null, null);
                 this.m_appointmentDataService.GetAppointmentById(Convert.ToInt32(apt.SrNo), ref this.m_currentAppoint, null, null);
@@ -41,7 +41,7 @@ public sealed class AppointmentSyncClient : IAppointmentDataCallback
                 }
                 this.m_appointmentDataService.Unsubscribe(AppointmentDataSubscriptions.UpdatedItem);
             }
-            else if (apt.CommandName?.ToLower() == Constants.WRITEBACK_COMMMAND_C)
+            else if (apt.CommandName?.ToLower() == Constants.WRITEBACK_COMMAND_CHANGE)
             {
                 int appontmentLength = 30;
                 DateTime apptDateTime = DateTime.Now;

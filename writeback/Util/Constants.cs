@@ -18,12 +18,12 @@ namespace Eaglesoft.Writeback.Util
         /// <summary>
         /// The appointment command that updates the confirmation status of an existing appointment.
         /// </summary>
-        public const string WRITEBACK_COMMMAND_B = "delete";
+        public const string WRITEBACK_COMMAND_DELETE = "delete";
 
         /// <summary>
         /// The appointment command that creates an appointment.
         /// </summary>
-        public const string WRITEBACK_COMMMAND_C = "change";
+        public const string WRITEBACK_COMMAND_CHANGE = "change";
     }
 
     /// <summary>
