@@ -75,14 +75,14 @@ internal sealed class WritebackCallbackHandler : IAccountingCallback, IProviderC
                 amountApplied = amountApplied * -1;
             }
 
-            string patidOrResponsibilityPartyIdoruserId = info.PatId;
+            string patientOrGuarantorId = info.PatId;
 
             if (info.GuarId.ToLower() != info.PatId.ToLower())
             {
-                patidOrResponsibilityPartyIdoruserId = info.GuarId;
+                patientOrGuarantorId = info.GuarId;
             }
 
-            string patResponsibilityPartyIdoruserId = string.IsNullOrEmpty(info.UserId) ? info.Prov : info.UserId;
+            string userId = string.IsNullOrEmpty(info.UserId) ? info.Prov : info.UserId;
 
             short practiceId = info.PracticeId;
 
@@ -103,7 +103,7 @@ internal sealed class WritebackCallbackHandler : IAccountingCallback, IProviderC
             }
             try
             {
-                _providerService.GetProviderById(patResponsibilityPartyIdoruserId, ref owner);
+                _providerService.GetProviderById(userId, ref owner);
             }
             catch (Exception providerException)
             {
@@ -124,7 +124,7 @@ internal sealed class WritebackCallbackHandler : IAccountingCallback, IProviderC
                     TranType = isAdjustment ? TransactionType.Adjustment : TransactionType.Sundry,
                     PaytypeId = info.PaytypeId,
                     TranNum = -1, // this will be set after create
-                    UserId = patResponsibilityPartyIdoruserId,
+                    UserId = userId,
                     Status = "C",
                     Impacts = "B",
                     AgingDate = info.ProcDate,
@@ -137,7 +137,7 @@ internal sealed class WritebackCallbackHandler : IAccountingCallback, IProviderC
             {
                 try
                 {
-                    var transaction = _accountingService.GetUnPaidDebitTransactionsByPatientIds(patidOrResponsibilityPartyIdoruserId);
+                    var transaction = _accountingService.GetUnPaidDebitTransactionsByPatientIds(patientOrGuarantorId);
                     List<TransactionHeader> unPaidTransactionList = transaction != null ? transaction.Where(o => o.Balance != 0 && (o.TranType == TransactionType.Procedure || o.TranType == TransactionType.Sundry)).OrderByDescending(o => o.StatementNum).ToList() : null;
                     if (unPaidTransactionList != null)
                     {
@@ -171,7 +171,7 @@ internal sealed class WritebackCallbackHandler : IAccountingCallback, IProviderC
                 {
                     try
                     {
-                    var transaction = _accountingService.GetUnPaidDebitTransactionsByPatientIds(patidOrResponsibilityPartyIdoruserId);
+                    var transaction = _accountingService.GetUnPaidDebitTransactionsByPatientIds(patientOrGuarantorId);
                         transactionList = transaction?.Where(o => o.Balance != 0).ToList();
 
                         if (transactionList == null)
@@ -347,7 +347,7 @@ internal sealed class WritebackCallbackHandler : IAccountingCallback, IProviderC
                             LogWriter.WriteError(string.Format(ResourceStrings.GetString(-879523525), ++errorNum), exp.Message);
                         }
                         System.Threading.Thread.Sleep(500); //Now we want to auto-apply the credit we just made.
-                        var transaction2 = _accountingService.GetUnPaidDebitTransactionsByPatientIds(patidOrResponsibilityPartyIdoruserId);
+                        var transaction2 = _accountingService.GetUnPaidDebitTransactionsByPatientIds(patientOrGuarantorId);
                         transactionList = transaction2?.Where(o => o.TranType != TransactionType.Adjustment && o.Balance != 0).ToList();
 
                         if (transactionList == null)
