@@ -223,7 +223,6 @@ internal static class AssemblyResolver
     public static void RegisterResolver()
     {
         var appDomain = AppDomain.CurrentDomain;
-        AppDomain obj = appDomain;
-        obj.AssemblyResolve += OnResolveAssembly;
+        appDomain.AssemblyResolve += OnResolveAssembly;
     }
 }
