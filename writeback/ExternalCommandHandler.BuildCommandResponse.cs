@@ -13,8 +13,7 @@ public sealed partial class ExternalCommandHandler
     public string BuildCommandResponse(ExternalWritebackUtilityCommand nameCommand)
     {
         // Always returns this fixed text; the command passed in is never read.
-        string logText = "command from plugin";
-        return logText;
+        return "command from plugin";
     }
 
 }
