@@ -24,31 +24,31 @@ internal sealed class AccountingCallbackHandler : IAccountingCallback
             ConfigurationReader configReader = new ConfigurationReader();
             ESEncryptedConfigurationData eSEncryptedConfigurationData = configReader.ReadConfiguration(CommandLineRunner.ConfigFilePath);
             BindingInfo settings = ReadBindingSettings();
-            string text = string.Empty;
-            // With no saved host the first probe is skipped and text stays empty, so the next
+            string probeResult = string.Empty;
+            // With no saved host the first probe is skipped and probeResult stays empty, so the next
             // probe runs.
             if (!string.IsNullOrWhiteSpace(settings.Host))
             {
-                text = GetServiceAvailable(eSEncryptedConfigurationData, settings.Binding, settings.Host, settings.Port);
+                probeResult = GetServiceAvailable(eSEncryptedConfigurationData, settings.Binding, settings.Host, settings.Port);
             }
-            if (text.ToLower() == "true")
+            if (probeResult.ToLower() == "true")
             {
                 return true;
             }
-            text = GetServiceAvailable(eSEncryptedConfigurationData, string.Empty, string.Empty, string.Empty);
-            if (text.ToLower() == "true")
+            probeResult = GetServiceAvailable(eSEncryptedConfigurationData, string.Empty, string.Empty, string.Empty);
+            if (probeResult.ToLower() == "true")
             {
                 // Saves the config-file values so the next run tries them first.
                 SaveSettings(eSEncryptedConfigurationData.Binding, eSEncryptedConfigurationData.Host, eSEncryptedConfigurationData.PrimaryPort);
                 return true;
             }
-            string text2 = Util.GetIp();
-            text = GetServiceAvailable(eSEncryptedConfigurationData, settings.Binding, text2, settings.Port);
-            if (text.ToLower() == "true")
+            string hostIp = Util.GetIp();
+            probeResult = GetServiceAvailable(eSEncryptedConfigurationData, settings.Binding, hostIp, settings.Port);
+            if (probeResult.ToLower() == "true")
             {
                 // Saves the binding and port the probe used; a blank one still falls back to the
                 // config value when read.
-                SaveSettings(settings.Binding, text2, settings.Port);
+                SaveSettings(settings.Binding, hostIp, settings.Port);
                 return true;
             }
         }
