@@ -119,15 +119,15 @@ public sealed class WalkoutProcessor : IAccountingCallback, IProviderCallback, I
             string collectionsGoTo = command.Prov;
 
             Provider user = new Provider();
-            Provider p = new Provider();
+            Provider renderingProvider = new Provider();
 
             try
             {
-                this._providerProxy.Proxy.GetProviderById(command.Prov, ref p);
+                this._providerProxy.Proxy.GetProviderById(command.Prov, ref renderingProvider);
 
-                if (!string.IsNullOrWhiteSpace(p.CollectionsGoTo))
+                if (!string.IsNullOrWhiteSpace(renderingProvider.CollectionsGoTo))
                 {
-                    collectionsGoTo = p.CollectionsGoTo;
+                    collectionsGoTo = renderingProvider.CollectionsGoTo;
                 }
             }
             catch (Exception e)
