@@ -45,10 +45,10 @@ public sealed class AppointmentSyncClient : IAppointmentDataCallback
             {
                 int appontmentLength = 30;
                 DateTime apptDateTime = DateTime.Now;
-                int practicleId = 1;
+                int practiceId = 1;
                 if (!string.IsNullOrWhiteSpace(apt.PracticeId) && Convert.ToInt32(apt.PracticeId) > 0)
                 {
-                    practicleId = Convert.ToInt32(apt.PracticeId);
+                    practiceId = Convert.ToInt32(apt.PracticeId);
                 }
 
                 if (!string.IsNullOrWhiteSpace(apt.ApptLength) && Convert.ToInt32(apt.ApptLength) > 0)
@@ -78,7 +78,7 @@ public sealed class AppointmentSyncClient : IAppointmentDataCallback
                 this.m_currentAppoint.AppointmentTypeId = apt.ApptTypeId;
 
                 this.m_appointmentDataService.Subscribe(AppointmentDataSubscriptions.CreatedItem, DateTime.MinValue, DateTime.MaxValue, -1, null, null);
-                this.m_appointmentDataService.CreateAppointment(ref this.m_currentAppoint, string.Empty, string.Empty, Environment.MachineName, practicleId, apt.Provider);
+                this.m_appointmentDataService.CreateAppointment(ref this.m_currentAppoint, string.Empty, string.Empty, Environment.MachineName, practiceId, apt.Provider);
                 this.m_appointmentDataService.Unsubscribe(AppointmentDataSubscriptions.CreatedItem);
             }
             factory.Close();
