@@ -26,8 +26,8 @@ public sealed class AppointmentDataCallbackHandler : IAppointmentDataCallback
     public string ProcessCommand(Eaglesoft.Writeback.Util.Appointment psettings)
     {
         LogWriter.WriteLog("Start PushAppointment() [18.2.4]");
-        MyClass myClass = new MyClass();
-        ESEncryptedConfigurationData eSEncryptedConfigurationData = myClass.HelpMe2RaedESConfig(CommandLineRunner.ConfigFilePath);
+        ConfigurationReader configReader = new ConfigurationReader();
+        ESEncryptedConfigurationData eSEncryptedConfigurationData = configReader.ReadConfiguration(CommandLineRunner.ConfigFilePath);
         AccountingCallbackHandler account = new AccountingCallbackHandler();
         // Probes the endpoints and saves the first one that answers, so the settings read on the
         // next line reflect that choice.
@@ -54,7 +54,7 @@ public sealed class AppointmentDataCallbackHandler : IAppointmentDataCallback
         };
         _proxy = new ClientProxy<IAppointmentDataService>(ServiceNameEnum.AppointmentDataService.ToString(), new InstanceContext(this), bindingInfo);
         _setting = new AppointmentData();
-        if (psettings.CommandName?.ToLower() == "delete")
+        if (psettings.CommandName?.ToLower() == Constants.WRITEBACK_COMMAND_DELETE)
         {
             // Subscribes for updates on this one appointment so AppointmentDataUpdated can match
             // the echoed change against _setting.
@@ -76,7 +76,7 @@ public sealed class AppointmentDataCallbackHandler : IAppointmentDataCallback
             }
             _proxy.Proxy.Unsubscribe(SubscriptionType.Update);
         }
-        else if (psettings.CommandName?.ToLower() == "change")
+        else if (psettings.CommandName?.ToLower() == Constants.WRITEBACK_COMMAND_CHANGE)
         {
             // Defaults: 30 minutes, now, practice 1. Invalid numbers or dates in the input throw
             // from Convert rather than falling back.

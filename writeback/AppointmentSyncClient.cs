@@ -23,7 +23,7 @@ public sealed class AppointmentSyncClient : IAppointmentDataCallback
         {
             this.m_appointmentDataService = factory.CreateChannel();
             this.m_currentAppoint = new AppointmentData();
-            if (apt.CommandName?.ToLower() == Constants.WRITEBACK_COMMMAND_B)
+            if (apt.CommandName?.ToLower() == Constants.WRITEBACK_COMMAND_DELETE)
             {
                 this.m_appointmentDataService.Subscribe(AppointmentDataSubscriptions.UpdatedItem, DateTime.MinValue, DateTime.MaxValue, Convert.ToInt32(apt.SrNo), null, null);
                 this.m_appointmentDataService.GetAppointmentById(Convert.ToInt32(apt.SrNo), ref this.m_currentAppoint, null, null);
@@ -41,14 +41,14 @@ public sealed class AppointmentSyncClient : IAppointmentDataCallback
                 }
                 this.m_appointmentDataService.Unsubscribe(AppointmentDataSubscriptions.UpdatedItem);
             }
-            else if (apt.CommandName?.ToLower() == Constants.WRITEBACK_COMMMAND_C)
+            else if (apt.CommandName?.ToLower() == Constants.WRITEBACK_COMMAND_CHANGE)
             {
                 int appontmentLength = 30;
                 DateTime apptDateTime = DateTime.Now;
-                int practicleId = 1;
+                int practiceId = 1;
                 if (!string.IsNullOrWhiteSpace(apt.PracticeId) && Convert.ToInt32(apt.PracticeId) > 0)
                 {
-                    practicleId = Convert.ToInt32(apt.PracticeId);
+                    practiceId = Convert.ToInt32(apt.PracticeId);
                 }
 
                 if (!string.IsNullOrWhiteSpace(apt.ApptLength) && Convert.ToInt32(apt.ApptLength) > 0)
@@ -78,7 +78,7 @@ public sealed class AppointmentSyncClient : IAppointmentDataCallback
                 this.m_currentAppoint.AppointmentTypeId = apt.ApptTypeId;
 
                 this.m_appointmentDataService.Subscribe(AppointmentDataSubscriptions.CreatedItem, DateTime.MinValue, DateTime.MaxValue, -1, null, null);
-                this.m_appointmentDataService.CreateAppointment(ref this.m_currentAppoint, string.Empty, string.Empty, Environment.MachineName, practicleId, apt.Provider);
+                this.m_appointmentDataService.CreateAppointment(ref this.m_currentAppoint, string.Empty, string.Empty, Environment.MachineName, practiceId, apt.Provider);
                 this.m_appointmentDataService.Unsubscribe(AppointmentDataSubscriptions.CreatedItem);
             }
             factory.Close();
@@ -89,7 +89,7 @@ public sealed class AppointmentSyncClient : IAppointmentDataCallback
             throw;
         }
 
-        return "SUCCESS";
+        return Constants.SUCCESS;
     }
     /// <summary>
     /// This method is called when asynchronous paged read operations start in server

@@ -51,8 +51,8 @@ public sealed class WalkoutProcessor : IAccountingCallback, IProviderCallback, I
         // apart.
         int errorCount = 0;
 
-        MyClass configReader = new MyClass();
-        ESEncryptedConfigurationData _configurationData = configReader.HelpMe2RaedESConfig(CommandLineRunner.ConfigFilePath);
+        ConfigurationReader configReader = new ConfigurationReader();
+        ESEncryptedConfigurationData _configurationData = configReader.ReadConfiguration(CommandLineRunner.ConfigFilePath);
 
         AccountingCallbackHandler callbackHandler = new AccountingCallbackHandler();
         callbackHandler.TryApplyConfiguration();
@@ -119,15 +119,15 @@ public sealed class WalkoutProcessor : IAccountingCallback, IProviderCallback, I
             string collectionsGoTo = command.Prov;
 
             Provider user = new Provider();
-            Provider p = new Provider();
+            Provider renderingProvider = new Provider();
 
             try
             {
-                this._providerProxy.Proxy.GetProviderById(command.Prov, ref p);
+                this._providerProxy.Proxy.GetProviderById(command.Prov, ref renderingProvider);
 
-                if (!string.IsNullOrWhiteSpace(p.CollectionsGoTo))
+                if (!string.IsNullOrWhiteSpace(renderingProvider.CollectionsGoTo))
                 {
-                    collectionsGoTo = p.CollectionsGoTo;
+                    collectionsGoTo = renderingProvider.CollectionsGoTo;
                 }
             }
             catch (Exception e)
