@@ -50,12 +50,12 @@ namespace DraraRio
                 userdefined["customfield4"] = ProvID;
                 userdefined["customfield7"] = CommonClasses.configurationData.PO3UserName;
 
-                string url = "";
+                string errorDetails = "";
 
                 Response = TrusteeAPI.TrusteeProxy.postPaymentLocal(SphereAccount, amount, CreditCardNumber, CCExpiry, userdefined, out success, out Response);
                 if (success == false)
                 {
-                    url = Response;
+                    errorDetails = Response;
                     return success;
                 }
                 if (Response.ToLower().Contains("error") ||  Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
@@ -71,10 +71,10 @@ namespace DraraRio
                             switch (Values[0].ToLower().Trim())
                             {
                                 case "offenders":
-                                    url = Values[1];
+                                    errorDetails = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -97,7 +97,7 @@ namespace DraraRio
 
                     if (Response.ToLower().Contains("error"))
                     {
-                        Response = "Error occured. Details: " + url;
+                        Response = "Error occured. Details: " + errorDetails;
                     }
                 }
                 else
@@ -116,7 +116,7 @@ namespace DraraRio
                                     TransactionID = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -153,7 +153,7 @@ namespace DraraRio
                 InsurancUserdefined["customfield4"] = InsuranceCompany;
                 InsurancUserdefined["customfield7"] = CommonClasses.configurationData.PO3UserName;
 
-                string url = "";
+                string errorDetails = "";
 
                 Response = TrusteeAPI.TrusteeProxy.postPaymentLocal(SphereAccount, amount, CreditCardNumber, CCExpiry, InsurancUserdefined, out success, out Response);
                 if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
@@ -168,10 +168,10 @@ namespace DraraRio
                             switch (Values[0].ToLower().Trim())
                             {
                                 case "offenders":
-                                    url = Values[1];
+                                    errorDetails = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -194,7 +194,7 @@ namespace DraraRio
 
                     if (Response.ToLower().Contains("error"))
                     {
-                        Response = "Error occured. Details: " + url;
+                        Response = "Error occured. Details: " + errorDetails;
                     }
                 }
                 else
@@ -213,7 +213,7 @@ namespace DraraRio
                                     TransactionID = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -247,7 +247,7 @@ namespace DraraRio
                 userdefined["customfield4"] = ProvID;
                 userdefined["customfield7"] = CommonClasses.configurationData.PO3UserName;
 
-                string url = "";
+                string errorDetails = "";
 
                 Response = TrusteeAPI.TrusteeProxy.postPaymenSwipe(SphereAccount, amount, CreditCardNumber, userdefined, out success, out Response);
                 if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
@@ -263,10 +263,10 @@ namespace DraraRio
                             switch (Values[0].ToLower().Trim())
                             {
                                 case "offenders":
-                                    url = Values[1];
+                                    errorDetails = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -289,7 +289,7 @@ namespace DraraRio
 
                     if (Response.ToLower().Contains("error"))
                     {
-                        Response = "Error occured. Details: " + url;
+                        Response = "Error occured. Details: " + errorDetails;
                     }
                 }
                 else
@@ -307,7 +307,7 @@ namespace DraraRio
                                     TransactionID = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                                 case "cc":
                                     CCNumberMasked = Values[1];
@@ -346,7 +346,7 @@ namespace DraraRio
                 userdefined["customfield7"] = CommonClasses.configurationData.PO3UserName;
 
 
-                string url = "";
+                string errorDetails = "";
 
                 Response = TrusteeAPI.TrusteeProxy.postPaymentSavedCard(SphereAccount, amount, BillingID, userdefined, out success, out Response);
                 if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
@@ -362,10 +362,10 @@ namespace DraraRio
                             switch (Values[0].ToLower().Trim())
                             {
                                 case "offenders":
-                                    url = Values[1];
+                                    errorDetails = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -385,7 +385,7 @@ namespace DraraRio
                                     TransactionID = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -419,7 +419,7 @@ namespace DraraRio
                 userdefined["customfield4"] = ProvID;
                 userdefined["customfield7"] = CommonClasses.configurationData.PO3UserName;
 
-                string url = "";
+                string errorDetails = "";
 
                 Response = TrusteeAPI.TrusteeProxy.postPaymentACH(SphereAccount, amount, AccountNumber, RoutingNumber, userdefined, out success, out Response);
                 
@@ -436,10 +436,10 @@ namespace DraraRio
                             switch (Values[0].ToLower().Trim())
                             {
                                 case "offenders":
-                                    url = Values[1];
+                                    errorDetails = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -459,7 +459,7 @@ namespace DraraRio
                                     TransactionID = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -493,7 +493,7 @@ namespace DraraRio
                 userdefined["transid"] = OriginalTransactionID;
                 userdefined["customfield7"] = CommonClasses.configurationData.PO3UserName;
 
-                string url = "";
+                string errorDetails = "";
                 Response = TrusteeAPI.TrusteeProxy.ProcessRefund(SphereAccount, amount, OriginalTransactionID, userdefined, out success, out Response);
                 if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
@@ -508,10 +508,10 @@ namespace DraraRio
                             switch (Values[0].ToLower().Trim())
                             {
                                 case "offenders":
-                                    url = Values[1];
+                                    errorDetails = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -531,7 +531,7 @@ namespace DraraRio
                                     TransactionID = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -566,7 +566,7 @@ namespace DraraRio
                 userdefined["transid"] = OriginalTransactionID;
                 userdefined["customfield7"] = CommonClasses.configurationData.PO3UserName;
 
-                string url = "";
+                string errorDetails = "";
                 Response = TrusteeAPI.TrusteeProxy.ProcessReversal(SphereAccount, OriginalTransactionID, userdefined, out success, out Response);
                 if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
@@ -581,10 +581,10 @@ namespace DraraRio
                             switch (Values[0].ToLower().Trim())
                             {
                                 case "offenders":
-                                    url = Values[1];
+                                    errorDetails = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -604,7 +604,7 @@ namespace DraraRio
                                     TransactionID = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -646,7 +646,7 @@ namespace DraraRio
                 if (!String.IsNullOrEmpty(city)) { userdefined["city"] = city; }
                 if (!String.IsNullOrEmpty(state)) { userdefined["state"] = state; }
 
-                string url = "";
+                string errorDetails = "";
                 Response = TrusteeAPI.TrusteeProxy.SaveCreditCard(SphereAccount, CreditCardNumber, CCExpiry, userdefined, out success, out Response);
                 CommonClasses.FileLogger.AppendLog("Access", "SaveCreditCard:", "Response:" + Response);
                 if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
@@ -662,10 +662,10 @@ namespace DraraRio
                             switch (Values[0].ToLower().Trim())
                             {
                                 case "offenders":
-                                    url = Values[1];
+                                    errorDetails = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -688,7 +688,7 @@ namespace DraraRio
 
                     if (Response.ToLower().Contains("error"))
                     {
-                        Response = "Error occured. Details: " + url;
+                        Response = "Error occured. Details: " + errorDetails;
                     }
                 }
                 else
@@ -705,7 +705,7 @@ namespace DraraRio
                                     TransactionID = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -743,7 +743,7 @@ namespace DraraRio
                 if (!String.IsNullOrEmpty(NameOnCard)) { userdefined["name"] = NameOnCard; }
                 if (!String.IsNullOrEmpty(ZipCode)) { userdefined["zip"] = ZipCode; }
 
-                string url = "";
+                string errorDetails = "";
                 Response = TrusteeAPI.TrusteeProxy.SaveCreditCardSwipe(SphereAccount, CreditCardNumberSwipeDetails, userdefined, out success, out Response);
                 if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
@@ -758,10 +758,10 @@ namespace DraraRio
                             switch (Values[0].ToLower().Trim())
                             {
                                 case "offenders":
-                                    url = Values[1];
+                                    errorDetails = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -784,7 +784,7 @@ namespace DraraRio
 
                     if (Response.ToLower().Contains("error"))
                     {
-                        Response = "Error occured. Details: " + url;
+                        Response = "Error occured. Details: " + errorDetails;
                     }
                 }
                 else
@@ -801,7 +801,7 @@ namespace DraraRio
                                     TransactionID = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -846,7 +846,7 @@ namespace DraraRio
                 userdefined["start"] = start;
                 userdefined["payments"] =NumberOfPayments;
 
-                string url = "";
+                string errorDetails = "";
                 Response = TrusteeAPI.TrusteeProxy.SaveCreditCard(SphereAccount, CreditCardNumber, CCExpiry, userdefined, out success, out Response);
                 if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
@@ -861,10 +861,10 @@ namespace DraraRio
                             switch (Values[0].ToLower().Trim())
                             {
                                 case "offenders":
-                                    url = Values[1];
+                                    errorDetails = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -887,7 +887,7 @@ namespace DraraRio
 
                     if (Response.ToLower().Contains("error"))
                     {
-                        Response = "Error occured. Details: " + url;
+                        Response = "Error occured. Details: " + errorDetails;
                     }
                 }
                 else
@@ -904,7 +904,7 @@ namespace DraraRio
                                     TransactionID = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -948,7 +948,7 @@ namespace DraraRio
                 userdefined["start"] = start;
                 userdefined["payments"] = NumberOfPayments;
 
-                string url = "";
+                string errorDetails = "";
                 Response = TrusteeAPI.TrusteeProxy.SaveCreditCardSwipe(SphereAccount, CreditCardNumberSwipeDetails, userdefined, out success, out Response);
                 if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
@@ -963,10 +963,10 @@ namespace DraraRio
                             switch (Values[0].ToLower().Trim())
                             {
                                 case "offenders":
-                                    url = Values[1];
+                                    errorDetails = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -989,7 +989,7 @@ namespace DraraRio
 
                     if (Response.ToLower().Contains("error"))
                     {
-                        Response = "Error occured. Details: " + url;
+                        Response = "Error occured. Details: " + errorDetails;
                     }
                 }
                 else
@@ -1006,7 +1006,7 @@ namespace DraraRio
                                     TransactionID = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -1038,7 +1038,7 @@ namespace DraraRio
 
                 userdefined["billingid"] = BillingID ;
 
-                string url = "";
+                string errorDetails = "";
                 Response = TrusteeAPI.TrusteeProxy.RemoveSaveCreditCard(SphereAccount, BillingID,userdefined, out success, out Response);
                 if (!success || Response.ToLower().Contains("error") || Response.ToLower().Contains("baddata") || Response.ToLower().Contains("decline") || Response.ToLower().Contains("rejected"))
                 {
@@ -1053,10 +1053,10 @@ namespace DraraRio
                             switch (Values[0].ToLower().Trim())
                             {
                                 case "offenders":
-                                    url = Values[1];
+                                    errorDetails = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
@@ -1076,7 +1076,7 @@ namespace DraraRio
                                     TransactionID = Values[1];
                                     break;
                                 case "status":
-                                    url = url + " has " + Values[1];
+                                    errorDetails = errorDetails + " has " + Values[1];
                                     break;
                             }
                         }
