@@ -7,8 +7,8 @@ using Eaglesoft.Writeback.Util;
 /// </summary>
 public sealed class ServerConfig
 {
-    public static string LocalIp = "net.tcp://localhost:3020/Patterson/Eaglesoft/AppointmentService/services/sscappointmentservice";
-    public static string ServiceName = "net.tcp://localhost:990/LedgerSocket";
+    public static string AppointmentServiceUrl = "net.tcp://localhost:3020/Patterson/Eaglesoft/AppointmentService/services/sscappointmentservice";
+    public static string LedgerServiceUrl = "net.tcp://localhost:990/LedgerSocket";
     public static string ServerName = "localhost";
     public static string ServerPort = "3020";
     public static string PortName = "990";
@@ -36,12 +36,12 @@ public sealed class ServerConfig
                     }
 
 
-                    // When nothing is stored, the default is saved for later runs and LocalIp
+                    // When nothing is stored, the default is saved for later runs and AppointmentServiceUrl
                     // keeps its initializer.
-                    var appoind_service = SscSettingsHelper.ReadSettings("Services_Setting", "AppointmentService");
-                    if (!string.IsNullOrWhiteSpace(appoind_service))
+                    var appointmentService = SscSettingsHelper.ReadSettings("Services_Setting", "AppointmentService");
+                    if (!string.IsNullOrWhiteSpace(appointmentService))
                     {
-                        LocalIp = appoind_service;
+                        AppointmentServiceUrl = appointmentService;
                     }
                     else
                     {
@@ -54,7 +54,7 @@ public sealed class ServerConfig
                     var ledgercontroller_service = SscSettingsHelper.ReadSettings("Services_Setting", "LedgerContrllerService");
                     if (!string.IsNullOrWhiteSpace(ledgercontroller_service))
                     {
-                        ServiceName = ledgercontroller_service;
+                        LedgerServiceUrl = ledgercontroller_service;
                     }
                     else
                     {

@@ -24,7 +24,7 @@ public sealed class TransactionLookupForm : Form, IAccountingCallback
     {
         InitializeComponent();
         // Prefilled from ServerConfig. The lookup uses whatever the box holds when clicked.
-        textBox_Url.Text = string.Format("{0}{1}", ServerConfig.LocalIp, ServerConfig.ServiceName);
+        textBox_Url.Text = string.Format("{0}{1}", ServerConfig.AppointmentServiceUrl, ServerConfig.LedgerServiceUrl);
 
         txtTranNum.Text = "17";
 
