@@ -14,7 +14,7 @@ using System.ServiceModel;
 /// </summary>
 public sealed class AppointmentDataCallbackHandler : IAppointmentDataCallback
 {
-    private AppointmentData _setting;
+    private AppointmentData _appointmentData;
 
     private ClientProxy<IAppointmentDataService> _proxy;
 
@@ -23,7 +23,7 @@ public sealed class AppointmentDataCallbackHandler : IAppointmentDataCallback
     /// an existing appointment, "change" books a new one. Any other command, or a null one, does
     /// nothing but still returns "true".
     /// </summary>
-    public string ProcessCommand(Eaglesoft.Writeback.Util.Appointment psettings)
+    public string ProcessCommand(Eaglesoft.Writeback.Util.Appointment appointment)
     {
         LogWriter.WriteLog("Start PushAppointment() [18.2.4]");
         ConfigurationReader configReader = new ConfigurationReader();
@@ -53,30 +53,30 @@ public sealed class AppointmentDataCallbackHandler : IAppointmentDataCallback
             Software = eSEncryptedConfigurationData.ApplicationName
         };
         _proxy = new ClientProxy<IAppointmentDataService>(ServiceNameEnum.AppointmentDataService.ToString(), new InstanceContext(this), bindingInfo);
-        _setting = new AppointmentData();
-        if (psettings.CommandName?.ToLower() == Constants.WRITEBACK_COMMAND_DELETE)
+        _appointmentData = new AppointmentData();
+        if (appointment.CommandName?.ToLower() == Constants.WRITEBACK_COMMAND_DELETE)
         {
             // Subscribes for updates on this one appointment so AppointmentDataUpdated can match
-            // the echoed change against _setting.
-            _proxy.Proxy.Subscribe(SubscriptionType.Update, DateTime.MinValue, DateTime.MaxValue, Convert.ToInt32(psettings.SrNo));
-            _proxy.Proxy.GetAppointmentById(Convert.ToInt32(psettings.SrNo), ref _setting);
+            // the echoed change against _appointmentData.
+            _proxy.Proxy.Subscribe(SubscriptionType.Update, DateTime.MinValue, DateTime.MaxValue, Convert.ToInt32(appointment.SrNo));
+            _proxy.Proxy.GetAppointmentById(Convert.ToInt32(appointment.SrNo), ref _appointmentData);
             // The filter matches only when the incoming status string parses to the integer value
             // of a defined ConfirmationStatus member; with an empty or unmatched string the status
             // fetched from the service is kept.
-            foreach (ConfirmationStatus status in ((ConfirmationStatus[])Enum.GetValues(typeof(ConfirmationStatus))).Where((ConfirmationStatus sta) => psettings.ConfirmationStatus != null && psettings.ConfirmationStatus.Length != 0 && ConversionUtil.StringToInt(psettings.ConfirmationStatus) == (int)sta))
+            foreach (ConfirmationStatus status in ((ConfirmationStatus[])Enum.GetValues(typeof(ConfirmationStatus))).Where((ConfirmationStatus sta) => appointment.ConfirmationStatus != null && appointment.ConfirmationStatus.Length != 0 && ConversionUtil.StringToInt(appointment.ConfirmationStatus) == (int)sta))
             {
-                _setting.ConfirmationStatus = status;
+                _appointmentData.ConfirmationStatus = status;
                 break;
             }
-            // The callback handler sets _setting to null once it sees the update for this
+            // The callback handler sets _appointmentData to null once it sees the update for this
             // appointment, which this check relies on.
-            if (_setting != null)
+            if (_appointmentData != null)
             {
-                _proxy.Proxy.UpdateAppointment(ref _setting, string.Empty, string.Empty, string.Empty, 1, string.Empty);
+                _proxy.Proxy.UpdateAppointment(ref _appointmentData, string.Empty, string.Empty, string.Empty, 1, string.Empty);
             }
             _proxy.Proxy.Unsubscribe(SubscriptionType.Update);
         }
-        else if (psettings.CommandName?.ToLower() == Constants.WRITEBACK_COMMAND_CHANGE)
+        else if (appointment.CommandName?.ToLower() == Constants.WRITEBACK_COMMAND_CHANGE)
         {
             // Defaults: 30 minutes, now, practice 1. Invalid numbers or dates in the input throw
             // from Convert rather than falling back.
@@ -84,37 +84,37 @@ public sealed class AppointmentDataCallbackHandler : IAppointmentDataCallback
             DateTime startTime = DateTime.Now;
             DateTime? endTime = null;
             int practiceId = 1;
-            if (!string.IsNullOrWhiteSpace(psettings.PracticeId) && Convert.ToInt32(psettings.PracticeId) > 0)
+            if (!string.IsNullOrWhiteSpace(appointment.PracticeId) && Convert.ToInt32(appointment.PracticeId) > 0)
             {
-                practiceId = Convert.ToInt32(psettings.PracticeId);
+                practiceId = Convert.ToInt32(appointment.PracticeId);
             }
-            if (!string.IsNullOrWhiteSpace(psettings.ApptLength) && Convert.ToInt32(psettings.ApptLength) > 0)
+            if (!string.IsNullOrWhiteSpace(appointment.ApptLength) && Convert.ToInt32(appointment.ApptLength) > 0)
             {
-                apptLength = Convert.ToInt32(psettings.ApptLength);
+                apptLength = Convert.ToInt32(appointment.ApptLength);
             }
             // Without a date, the appointment starts now and EndTime stays null, so the length is
             // ignored. With "2024-03-01" and "09:00" and a length of 45, the end is 09:45.
-            if (!string.IsNullOrWhiteSpace(psettings.ApptDate))
+            if (!string.IsNullOrWhiteSpace(appointment.ApptDate))
             {
-                startTime = Convert.ToDateTime($"{psettings.ApptDate} {psettings.ApptTime}");
+                startTime = Convert.ToDateTime($"{appointment.ApptDate} {appointment.ApptTime}");
                 endTime = startTime.AddMinutes(apptLength);
             }
-            _setting.StartTime = startTime;
-            _setting.EndTime = endTime;
-            _setting.PatientId = psettings.PatId;
-            _setting.AppointmentNotes = psettings.ApptDesc;
-            _setting.DateAppointed = DateTime.Now;
-            if (!string.IsNullOrWhiteSpace(psettings.Provider))
+            _appointmentData.StartTime = startTime;
+            _appointmentData.EndTime = endTime;
+            _appointmentData.PatientId = appointment.PatId;
+            _appointmentData.AppointmentNotes = appointment.ApptDesc;
+            _appointmentData.DateAppointed = DateTime.Now;
+            if (!string.IsNullOrWhiteSpace(appointment.Provider))
             {
-                _setting.ScheduledBy = psettings.Provider;
-                _setting.ModifiedBy = psettings.Provider;
+                _appointmentData.ScheduledBy = appointment.Provider;
+                _appointmentData.ModifiedBy = appointment.Provider;
             }
-            _setting.LocationId = psettings.LocationId;
+            _appointmentData.LocationId = appointment.LocationId;
             // New bookings always start with the enum's zero value, whatever status was supplied.
-            _setting.ConfirmationStatus = default(ConfirmationStatus);
-            _setting.AppointmentTypeId = psettings.ApptTypeId;
+            _appointmentData.ConfirmationStatus = default(ConfirmationStatus);
+            _appointmentData.AppointmentTypeId = appointment.ApptTypeId;
             _proxy.Proxy.Subscribe(SubscriptionType.Create, DateTime.MinValue, DateTime.MaxValue, -1);
-            _proxy.Proxy.CreateAppointment(ref _setting, string.Empty, string.Empty, Environment.MachineName, practiceId, psettings.Provider);
+            _proxy.Proxy.CreateAppointment(ref _appointmentData, string.Empty, string.Empty, Environment.MachineName, practiceId, appointment.Provider);
             _proxy.Proxy.Unsubscribe(SubscriptionType.Create);
         }
         LogWriter.WriteLog("End PushAppointment()");
@@ -149,10 +149,10 @@ public sealed class AppointmentDataCallbackHandler : IAppointmentDataCallback
     {
         foreach (AppointmentData appointmentData in appointmentDataCollection)
         {
-            // Clears _setting when the service reports the update for the same appointment id.
-            if (_setting != null && appointmentData.AppointmentId == _setting.AppointmentId)
+            // Clears _appointmentData when the service reports the update for the same appointment id.
+            if (_appointmentData != null && appointmentData.AppointmentId == _appointmentData.AppointmentId)
             {
-                _setting = null;
+                _appointmentData = null;
             }
         }
     }
