@@ -606,7 +606,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
     /// </summary>
     private void UpdateTransaction(ref IAccountingService service, ref TransactionHeader tran, string userId, DateTime date, bool applyWalkOut, bool onlyOutStanding, bool withParent)
     {
-        bool flag = false;
+        bool retried = false;
         while (true)
         {
             try
@@ -615,9 +615,9 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             }
             catch (TimeoutException ex)
             {
-                if (!flag)
+                if (!retried)
                 {
-                    flag = true;
+                    retried = true;
                     Thread.Sleep(2000);
                     continue;
                 }
@@ -629,7 +629,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
 
     private void GetTransactionByTranNum(ref IAccountingService service, int tranNumber, ref TransactionHeader transaction)
     {
-        bool flag = false;
+        bool retried = false;
         while (true)
         {
             try
@@ -638,9 +638,9 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             }
             catch (TimeoutException ex)
             {
-                if (!flag)
+                if (!retried)
                 {
-                    flag = true;
+                    retried = true;
                     Thread.Sleep(2000);
                     continue;
                 }
@@ -652,7 +652,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
 
     private List<TransactionHeader> GetUnPaidDebitTransactionsByPatientIds(ref IAccountingService service, string patientIds)
     {
-        bool flag = false;
+        bool retried = false;
         while (true)
         {
             try
@@ -663,9 +663,9 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             }
             catch (TimeoutException ex)
             {
-                if (!flag)
+                if (!retried)
                 {
-                    flag = true;
+                    retried = true;
                     Thread.Sleep(2000);
                     continue;
                 }
@@ -681,7 +681,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
     /// </summary>
     private void CreateTransaction(ref IAccountingService service, ref TransactionHeader transaction, Provider provider)
     {
-        bool flag = false;
+        bool retried = false;
         while (true)
         {
             try
@@ -690,9 +690,9 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             }
             catch (TimeoutException ex)
             {
-                if (!flag)
+                if (!retried)
                 {
-                    flag = true;
+                    retried = true;
                     Thread.Sleep(2000);
                     continue;
                 }
@@ -704,7 +704,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
 
     private void GetPatientById(ref IPatientService service, string id, ref Patterson.Services.PatientService.Patient patient)
     {
-        bool flag = false;
+        bool retried = false;
         while (true)
         {
             try
@@ -713,9 +713,9 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             }
             catch (TimeoutException ex)
             {
-                if (!flag)
+                if (!retried)
                 {
-                    flag = true;
+                    retried = true;
                     Thread.Sleep(2000);
                     continue;
                 }
@@ -727,7 +727,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
 
     private void GetProviderById(ref IProviderService service, string id, ref Provider provider)
     {
-        bool flag = false;
+        bool retried = false;
         while (true)
         {
             try
@@ -736,9 +736,9 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             }
             catch (TimeoutException ex)
             {
-                if (!flag)
+                if (!retried)
                 {
-                    flag = true;
+                    retried = true;
                     Thread.Sleep(2000);
                     continue;
                 }
