@@ -128,15 +128,29 @@ namespace CommonClasses
         }
 
         /// <summary>
-        /// Runs a statement and returns the number of rows it changed. Errors are logged and give -1,
-        /// unless throwError asks for them to reach the caller.
+        /// Binds parameters given as name, value pairs to a new command on the connection.
         /// </summary>
-        public int ExecuteSQL(string sql, bool throwError)
+        private static SqliteCommand CreateCommand(SqliteConnection connection, string sql, object[] parameters)
+        {
+            SqliteCommand command = new SqliteCommand(sql, connection);
+            for (int i = 0; i + 1 < parameters.Length; i += 2)
+            {
+                command.Parameters.AddWithValue(parameters[i].ToString(), parameters[i + 1]);
+            }
+            return command;
+        }
+
+        /// <summary>
+        /// Runs a statement and returns the number of rows it changed; parameters are given as name,
+        /// value pairs. Errors are logged and give -1, unless throwError asks for them to reach the
+        /// caller.
+        /// </summary>
+        public int ExecuteSQL(string sql, bool throwError, params object[] parameters)
         {
             try
             {
                 using (SqliteConnection connection = OpenConnection())
-                using (SqliteCommand command = new SqliteCommand(sql, connection))
+                using (SqliteCommand command = CreateCommand(connection, sql, parameters))
                 {
                     return command.ExecuteNonQuery();
                 }
@@ -159,12 +173,8 @@ namespace CommonClasses
         {
             DataTable table = new DataTable();
             using (SqliteConnection connection = OpenConnection())
-            using (SqliteCommand command = new SqliteCommand(sql, connection))
+            using (SqliteCommand command = CreateCommand(connection, sql, parameters))
             {
-                for (int i = 0; i + 1 < parameters.Length; i += 2)
-                {
-                    command.Parameters.AddWithValue(parameters[i].ToString(), parameters[i + 1]);
-                }
                 using (SqliteDataAdapter adapter = new SqliteDataAdapter(command))
                 {
                     adapter.Fill(table);

@@ -159,9 +159,8 @@ namespace DraraRio.UserControls
                     // The RefundDetails row is written only after the payment service reports
                     // success and after the writeback is attempted, whatever its result, so the
                     // running total in btnProcess_Click counts refunds the service accepted even
-                    // when the adjustment was not recorded. GetTableSQL is the configuration
-                    // call that takes parameters; the insert returns no rows.
-                    config.GetTableSQL("insert into RefundDetails(TransID,RefundValue) values(@TransID,@RefundValue)", "@TransID", this.OriginalTransactionID, "@RefundValue", this.RefundAmount);
+                    // when the adjustment was not recorded.
+                    config.ExecuteSQL("insert into RefundDetails(TransID,RefundValue) values(@TransID,@RefundValue)", true, "@TransID", this.OriginalTransactionID, "@RefundValue", this.RefundAmount);
                 }
             }
             catch (Exception ex)
