@@ -420,7 +420,7 @@ internal sealed class WritebackCallbackHandler : IAccountingCallback, IProviderC
 
                 // Build command output. The following line is read by the calling writeback application.
                 LogWriter.WriteLog("@@Point1@@");  //Denotes completion.
-                return transactionHeader.TranNum > 0 ? $"Transaction(s) created: Tran# {transactionHeader?.TranNum}" : $"Failed to create transaction for patient {info.PatId}";
+                return transactionHeader.TranNum > 0 ? $"Transaction(s) created: Tran# {transactionHeader.TranNum}" : $"Failed to create transaction for patient {info.PatId}";
             }
 
             #endregion
