@@ -504,6 +504,7 @@ public sealed class AccountWritebackHandler : IAccountingCallback, IProviderCall
             LogWriter.WriteLog(ResourceStrings.eg(1417934567));
             result = ResourceStrings.eg(1417934505) + transactionHeader?.TranNum;
         }
+        Util.AbortChannels(accService, prov_service, patientService, unCreditService?.Proxy);
         return result;
     }
 

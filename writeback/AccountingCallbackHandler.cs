@@ -127,7 +127,7 @@ internal sealed class AccountingCallbackHandler : IAccountingCallback
                 Port = (string.IsNullOrWhiteSpace(port) ? dspsoft.PrimaryPort : port),
                 Software = dspsoft.ApplicationName
             };
-            new ClientProxy<IAccountingService>(ServiceNameEnum.AccountingService.ToString(), new InstanceContext(this), proxyBinding);
+            Util.AbortChannels(new ClientProxy<IAccountingService>(ServiceNameEnum.AccountingService.ToString(), new InstanceContext(this), proxyBinding).Proxy);
             return "true";
         }
         catch (Exception ex2)

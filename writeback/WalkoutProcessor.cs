@@ -535,6 +535,7 @@ public sealed class WalkoutProcessor : IAccountingCallback, IProviderCallback, I
 
             LogWriter.WriteLog("DEBUG: Leaving PluginAccountPagingCommandLogic");
 
+            Util.AbortChannels(_accountingProxy.Proxy, _providerProxy.Proxy, _patientProxy.Proxy, _unassignedCreditProxy?.Proxy);
             // The returned transaction number is -1 when creation did not happen or did not
             // succeed.
             return "Lanrifen TranNum=" + transHeader?.TranNum;
@@ -544,6 +545,7 @@ public sealed class WalkoutProcessor : IAccountingCallback, IProviderCallback, I
             LogWriter.WriteLog("DEBUG: Leaving PluginAccountPagingCommandLogic");
             // This is the result for every command name other than the insurance credit
             // write-back.
+            Util.AbortChannels(_accountingProxy.Proxy, _providerProxy.Proxy, _patientProxy.Proxy);
             return "Lanrifen TranNum skipped - TranAmount does not represent a payment.";
         }
     }

@@ -420,6 +420,7 @@ internal sealed class WritebackCallbackHandler : IAccountingCallback, IProviderC
 
                 // Build command output. The following line is read by the calling writeback application.
                 LogWriter.WriteLog("@@Point1@@");  //Denotes completion.
+                Util.AbortChannels(_accountingService, _providerService, _patientService, _unassignedCreditService);
                 return transactionHeader.TranNum > 0 ? $"Transaction(s) created: Tran# {transactionHeader.TranNum}" : $"Failed to create transaction for patient {info.PatId}";
             }
 
@@ -427,6 +428,7 @@ internal sealed class WritebackCallbackHandler : IAccountingCallback, IProviderC
         }
 
         LogWriter.WriteLog("@@Point1@@");  //Denotes completion.
+        Util.AbortChannels(_accountingService, _providerService, _patientService);
         return "Procedure Log not flagged for writeback in Eaglesoft. Command:  UseSecurity";
     }
 

@@ -56,6 +56,20 @@ namespace Eaglesoft.Writeback.Util
         }
 
         /// <summary>
+        /// Aborts the given service channels; null ones are skipped. A channel left open keeps its
+        /// receive thread, which the runtime aborts at exit; WCF under Mono writes an abort that
+        /// lands while a reply is handled to standard output, after the program's result. Close is
+        /// not used: under Mono a duplex channel's Close waits out its whole timeout.
+        /// </summary>
+        public static void AbortChannels(params object[] channels)
+        {
+            foreach (object channel in channels)
+            {
+                (channel as System.ServiceModel.ICommunicationObject)?.Abort();
+            }
+        }
+
+        /// <summary>
         /// Copies the assemblies the program references from the PMS installation folder (the
         /// configuration file's folder) into the program's folder when they are missing there.
         /// </summary>

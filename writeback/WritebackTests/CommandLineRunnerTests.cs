@@ -27,12 +27,17 @@ namespace WritebackTests
         [InlineData("50.00", ": -50.00 to 501 (balance 70.00)")]
         public void PaymentIsSpreadOverOpenChargesWithTheRestUnapplied(string amount, string details)
         {
-            string output = Run("1417934302", "CommandName=1417936317", "PatId=P101", "GuarId=P100", "Prov=DR1", "PaytypeId=3", "Amount=" + amount, "ProcDate=2026-12-13", "ProcNote=Card payment", "PracticeId=1", "UserId=DR1", "IsApplyWalkout=true");
+            string[] args = { "1417934302", "CommandName=1417936317", "PatId=P101", "GuarId=P100", "Prov=DR1", "PaytypeId=3", "Amount=" + amount, "ProcDate=2026-12-13", "ProcNote=Card payment", "PracticeId=1", "UserId=DR1", "IsApplyWalkout=true" };
+            string output = Run(args);
 
             Assert.StartsWith("1417934505", output);
             int tranNum = int.Parse(output.Substring(10));
             Assert.True(tranNum > 0, output);
             Assert.EndsWith(details, pms.Printed(l => l.StartsWith("created transaction " + tranNum + " DebitPayment amount " + amount + " party P100")));
+
+            // A channel still open when Main ends writes its aborted receive thread after the result.
+            Assert.StartsWith("1417934505", PmsStandIn.RunHere("CommandLineRunner", args));
+            Assert.Equal(0, PmsStandIn.Connections(3020));
         }
 
         /// <summary>

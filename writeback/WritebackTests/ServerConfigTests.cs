@@ -19,11 +19,16 @@ namespace WritebackTests
         [Fact]
         public void ProclogGoesThroughTheWritebackCallbackHandler()
         {
-            string output = Run("proclog", "CommandName=-879523785", "PatId=P101", "GuarId=P100", "Prov=DR1", "PaytypeId=3", "Amount=150.00", "ProcDate=2026-12-13", "ProcNote=Card payment", "PracticeId=1", "UserId=DR1", "IsApplyWalkout=true");
+            string[] args = { "proclog", "CommandName=-879523785", "PatId=P101", "GuarId=P100", "Prov=DR1", "PaytypeId=3", "Amount=150.00", "ProcDate=2026-12-13", "ProcNote=Card payment", "PracticeId=1", "UserId=DR1", "IsApplyWalkout=true" };
+            string output = Run(args);
 
             Assert.StartsWith("Transaction(s) created: Tran# ", output);
             Assert.Equal("created transaction " + output.Substring(30) + " Sundry amount 150.00 party P100 practice 1 statement 12 by Anna Berg DDS: -120.00 to 501 (balance 0.00); -30.00 to 502 (balance 50.00)",
                 pms.Printed(l => l.StartsWith("created transaction " + output.Substring(30) + " ")));
+
+            // A channel still open when Main ends writes its aborted receive thread after the result.
+            Assert.StartsWith("Transaction(s) created: Tran# ", PmsStandIn.RunHere("ServerConfig", args));
+            Assert.Equal(0, PmsStandIn.Connections(990));
         }
 
         [Fact]
